@@ -110,7 +110,7 @@ public class BigMapUIManager : MonoBehaviour
 		return results.Count > 0;
 	}
 
-	public void ShowUI(FunctionType type, string param, Action closeCallback = null)
+	public void ShowUI(FunctionType type, string param = "", Action closeCallback = null)
 	{
 		// The indexer throws for a type not registered in InitUI, before the ContainsKey check
 		// further down is reached.

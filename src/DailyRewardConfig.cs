@@ -4,6 +4,17 @@ using UnityEngine;
 
 public class DailyRewardConfig
 {
+    /// <summary>
+    /// Values of m_itemType; RECOVER grants a bullet level.
+    /// </summary>
+    public enum REWARD
+    {
+        HERO = 1,
+        RECOVER = 2,
+        ACTION = 3,
+        MONEY = 4,
+    }
+
     public int m_id;
     public int m_day;
     public int m_itemType;

@@ -33,6 +33,13 @@ public class FlyCard : FlyCardBase
     private float m_faceToBarrierLen = float.MaxValue;
     private bool m_playVoice;
 
+    enum BossAction
+    {
+        S_Go,
+        S_ReleaseSkill,
+        S_ComeOut,
+    }
+
     // Use this for initialization
     void Start()
     {

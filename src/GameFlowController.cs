@@ -186,7 +186,7 @@ public class GameFlowController : MonoBehaviour
     }
 
     // 判敌血量都在Boss类内部处理，类外部只关心boss血量变动
-    public void OnHitBoss(int delta, bool fromAttackBullet)
+    public void OnHitBoss(int delta, bool fromAttackBullet = false)
     {
         if (m_boss)
         {

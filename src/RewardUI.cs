@@ -22,7 +22,7 @@ public class RewardUI : MonoBehaviour {
     /// Loads the prefab under the object named "UIRoot"; if either is missing it logs and shows
     /// nothing.
     /// </summary>
-    public static void Show(int rewardType, int rewardSubType, int rewardCount, bool tigerReward) {
+    public static void Show(int rewardType, int rewardSubType, int rewardCount, bool tigerReward = false) {
         var prefab = Resources.Load<GameObject>("UI/Prefab/UIReward");
         if (null == prefab) {
             Debug.LogError("confirm resouces load fail!");

@@ -75,12 +75,12 @@ public class Scene : MonoBehaviour
     /// <summary>
     /// Row 0 is the top row, and y decreases as the row index grows.
     /// </summary>
-    public static Vector3 GetGridCenterPos(Vector2Int gridPos, float z)
+    public static Vector3 GetGridCenterPos(Vector2Int gridPos, float z = 0)
     {
         return new Vector3(LeftTopPos.x + gridPos.x * GridWidth, LeftTopPos.y - gridPos.y * GridHeight, z);
     }
 
-    public static Vector3 GetGridWorldPos(Vector2 gridPos, float z)
+    public static Vector3 GetGridWorldPos(Vector2 gridPos, float z = 0)
     {
         return new Vector3(LeftTopPos.x + gridPos.x * GridWidth, LeftTopPos.y - gridPos.y * GridHeight, z);
     }

@@ -192,7 +192,7 @@ public class SoundInstance : MonoBehaviour
     }
 
 
-    public AudioSource PlayBigmapEffect(BigmapEffect bigmapEffect, bool loop)
+    public AudioSource PlayBigmapEffect(BigmapEffect bigmapEffect, bool loop = false)
     {      
         // Callers get null whenever effects are off or the effect has no path.
         if (!m_EffectOn)
@@ -229,7 +229,7 @@ public class SoundInstance : MonoBehaviour
     }
 
 
-    public AudioSource PlayBattleEffect(BattleEffect battleEffect, bool loop, bool only = false)
+    public AudioSource PlayBattleEffect(BattleEffect battleEffect, bool loop = false, bool only = false)
     {
         if (!m_EffectOn)
         {
