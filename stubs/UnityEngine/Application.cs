@@ -9,6 +9,5 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static bool isPlaying => true;
     }
 }

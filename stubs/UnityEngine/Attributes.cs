@@ -1,4 +1,4 @@
-// Stands in for the inspector attributes src/ uses: [SerializeField] (the field is copied by Instantiate) and [HideInInspector].
+// Stands in for the inspector attributes: [SerializeField] (Instantiate copies such a non-public field) and [HideInInspector] (src/ marks fields with it).
 using System;
 
 namespace UnityEngine

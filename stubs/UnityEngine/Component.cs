@@ -15,13 +15,11 @@ namespace UnityEngine
         public GameObject gameObject => m_go;
         public Transform transform => m_go.m_transform;
         public string tag { get => m_go.tag; set => m_go.tag = value; }
-        public bool CompareTag(string tag) => m_go.tag == tag;
         public T GetComponent<T>() => m_go.GetComponent<T>();
         public Component GetComponent(Type type) => m_go.GetComponent(type);
         public T[] GetComponents<T>() => m_go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_go.GetComponentInParent<T>();
         public void SendMessage(string methodName, SendMessageOptions options) => m_go.SendMessage(methodName, options);
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             m_go.SendMessage(methodName, value, options);
@@ -63,8 +61,6 @@ namespace UnityEngine
             get => m_enabled;
             set { if (m_enabled == value) return; m_enabled = value; Refresh(); }
         }
-
-        public bool isActiveAndEnabled => m_onEnabled;
     }
 
     public class MonoBehaviour : Behaviour
@@ -79,11 +75,6 @@ namespace UnityEngine
             }
             return Coroutine.Start(this, routine);
         }
-
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopCoroutine(IEnumerator routine) => Coroutine.Stop(this, routine);
-        public void StopAllCoroutines() => Coroutine.StopAll(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     // Finds message methods by name on a type and its bases (any access level), cached per type. With an argument,

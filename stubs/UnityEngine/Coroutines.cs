@@ -28,7 +28,6 @@ namespace UnityEngine
         internal static readonly List<Coroutine> s_all = new List<Coroutine>();
 
         readonly MonoBehaviour m_owner;
-        readonly IEnumerator m_root;
         readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         object m_wait;
         float m_resumeAt;
@@ -36,7 +35,7 @@ namespace UnityEngine
         bool m_yieldedAtEnd;  // that yield came from the end-of-frame pass
         internal bool m_done;
 
-        Coroutine(MonoBehaviour owner, IEnumerator routine) { m_owner = owner; m_root = routine; m_stack.Push(routine); }
+        Coroutine(MonoBehaviour owner, IEnumerator routine) { m_owner = owner; m_stack.Push(routine); }
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
@@ -44,13 +43,6 @@ namespace UnityEngine
             s_all.Add(c);
             c.Step(false);
             return c;
-        }
-
-        internal void Stop() => m_done = true;
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in s_all) if (ReferenceEquals(c.m_owner, owner) && c.m_root == routine) c.m_done = true;
         }
 
         internal static void StopAll(Component owner)

@@ -38,6 +38,7 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
+            Time.BeginFrame();
             Input.NextFrame();
             StartPass();
             CallAll("Update", true);
@@ -63,7 +64,7 @@ namespace UnityEngine
         {
             frames = Math.Max(1, frames);
             var steps = new List<(Vector2, TouchPhase)> { (from, TouchPhase.Began) };
-            for (int i = 1; i <= frames; i++) steps.Add((Vector2.Lerp(from, to, i / (float)frames), TouchPhase.Moved));
+            for (int i = 1; i <= frames; i++) steps.Add((from + (to - from) * (i / (float)frames), TouchPhase.Moved));
             steps.Add((to, TouchPhase.Ended));
             Input.Add(steps);
         }
@@ -167,22 +168,19 @@ namespace UnityEngine
         internal static void DestroyNow(Object obj)
         {
             if (!obj) return;
+            if (obj is Transform) { Debug.LogError("Destroying the transform component is not allowed."); return; }
             var comps = new List<Component>();
             var tree = new List<GameObject>();
-            if (obj is GameObject root)
-            {
-                Gather(root, tree);
-                foreach (GameObject go in tree) { go.m_dying = true; comps.AddRange(go.m_components); }
-            }
-            else if (obj is Transform) { Debug.LogError("Destroying the transform component is not allowed."); return; }
+            if (obj is GameObject root) Gather(root, tree);
             else if (obj is Component one) comps.Add(one);
             else { obj.m_destroyed = true; return; }
+            foreach (GameObject go in tree) { go.m_dying = true; comps.AddRange(go.m_components); }
             foreach (Component c in comps) if (c.m_onEnabled) { c.m_onEnabled = false; c.Call("OnDisable"); }
             foreach (Component c in comps) if (c.m_awoken && !c.m_destroyed) c.Call("OnDestroy");
             foreach (Component c in comps) c.m_destroyed = true;
             foreach (GameObject go in tree) go.m_destroyed = true;
             if (obj is Component comp) comp.m_go.m_components.Remove(comp);
-            else ((GameObject)obj).transform.m_parent?.m_children.Remove(((GameObject)obj).transform);
+            else tree[0].transform.m_parent?.m_children.Remove(tree[0].transform);
         }
 
         static void Gather(GameObject go, List<GameObject> tree)

@@ -26,17 +26,15 @@ namespace UnityEngine
             Attach(rect ? new RectTransform() : new Transform());
             if (!m_template) EngineHost.s_objects.Add(this);
             foreach (Type t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
-            if (!m_template) EngineHost.Defer(this);
+            if (!m_template && EngineHost.s_suspend > 0) EngineHost.Defer(this);
         }
 
         public Transform transform => m_transform;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy => m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy);
         internal bool IsRunning => !m_destroyed && !m_dying && !m_template && activeInHierarchy;
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value)
         {
@@ -124,16 +122,6 @@ namespace UnityEngine
             foreach (Transform child in go.m_transform.m_children) Collect(child.gameObject, includeInactive, list);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null && t.gameObject.activeInHierarchy) return c;
-            }
-            return default;
-        }
-
         public void SendMessage(string methodName, SendMessageOptions options) => Send(methodName, false, null, options);
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             Send(methodName, value != null, value, options);
@@ -168,13 +156,5 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in EngineHost.s_objects) if (!go.m_destroyed && go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 }

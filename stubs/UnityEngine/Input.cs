@@ -4,13 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -23,9 +21,7 @@ namespace UnityEngine
     public static class Input
     {
         // Each finger plays a script: one (position, phase) step per frame.
-        sealed class Finger { public int id; public Queue<(Vector2 pos, TouchPhase phase)> steps; public Vector2 last; }
-
-        static readonly List<Finger> s_fingers = new List<Finger>();
+        static readonly List<Queue<(Vector2 pos, TouchPhase phase)>> s_fingers = new List<Queue<(Vector2, TouchPhase)>>();
         static Touch[] s_touches = new Touch[0];
         static Vector3 s_mouse;
 
@@ -36,23 +32,20 @@ namespace UnityEngine
 
         internal static void Add(IEnumerable<(Vector2, TouchPhase)> steps)
         {
-            int id = 0;
-            while (s_fingers.Exists(f => f.id == id)) id++;
-            s_fingers.Add(new Finger { id = id, steps = new Queue<(Vector2, TouchPhase)>(steps) });
+            s_fingers.Add(new Queue<(Vector2, TouchPhase)>(steps));
         }
 
         // Start of a frame: each finger moves on by one step; fingers that ended last frame are gone.
         internal static void NextFrame()
         {
             var touches = new List<Touch>();
-            foreach (Finger f in s_fingers)
+            foreach (var finger in s_fingers)
             {
-                var (pos, phase) = f.steps.Dequeue();
-                touches.Add(new Touch { fingerId = f.id, position = pos, phase = phase, deltaPosition = phase == TouchPhase.Began ? Vector2.zero : pos - f.last });
-                f.last = pos;
+                var (pos, phase) = finger.Dequeue();
+                touches.Add(new Touch { position = pos, phase = phase });
                 s_mouse = pos;
             }
-            s_fingers.RemoveAll(f => f.steps.Count == 0);
+            s_fingers.RemoveAll(finger => finger.Count == 0);
             s_touches = touches.ToArray();
         }
 

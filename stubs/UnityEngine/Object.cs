@@ -34,19 +34,17 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go) go.transform.root.gameObject.m_keep = true;
+            if (!go) return;
+            Transform t = go.transform;
+            while (t.m_parent != null) t = t.m_parent;
+            t.gameObject.m_keep = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Clone(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Clone(original, null, true, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Clone(original, parent, true, (position, rotation));
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
+        /// <summary>The clone keeps the template's local position under the new parent.</summary>
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);
 
-        static Object Clone(Object original, Transform parent, bool stays, (Vector3 pos, Quaternion rot)? at)
+        static Object Clone(Object original, Transform parent)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -66,8 +64,7 @@ namespace UnityEngine
                 var cloner = new Cloner(map);
                 foreach (var pair in new List<KeyValuePair<object, object>>(map))
                     if (pair.Key is Component c && !(c is Transform)) cloner.CopyFields(c, pair.Value, c.GetType());
-                if (at != null) { root.transform.position = at.Value.pos; root.transform.rotation = at.Value.rot; }
-                if (parent != null) root.transform.SetParent(parent, stays);
+                if (parent != null) root.transform.SetParent(parent, false);
             }
             finally { EngineHost.Resume(); }
             return (Object)map[original];
@@ -78,7 +75,6 @@ namespace UnityEngine
             var go = new GameObject(src.m_name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             go.m_activeSelf = src.m_activeSelf;
             go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             go.transform.CopyFrom(src.transform);
             map[src.transform] = go.transform;
@@ -115,7 +111,7 @@ namespace UnityEngine
                     {
                         if (!stub && (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || !f.IsPublic && !f.IsDefined(typeof(SerializeField)))) continue;
                         if (!stub && !Serialized(f.FieldType)) continue;
-                        f.SetValue(to, Copy(f.GetValue(from), stub));
+                        f.SetValue(to, Copy(f.GetValue(from)));
                     }
                 }
             }
@@ -126,10 +122,11 @@ namespace UnityEngine
                 if (t.IsArray) return Serialized(t.GetElementType());
                 if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(t.GetGenericArguments()[0]);
                 return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Assembly == s_stubs
-                    || t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly;
+                    || t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly
+                    && !typeof(Delegate).IsAssignableFrom(t);
             }
 
-            object Copy(object v, bool stub)
+            object Copy(object v)
             {
                 if (v == null || v is string || v is Type || v.GetType().IsValueType) return v;
                 if (m_map.TryGetValue(v, out object mapped)) return mapped;
@@ -142,21 +139,21 @@ namespace UnityEngine
                 {
                     Array na = Array.CreateInstance(type.GetElementType(), a.Length);
                     m_map[v] = na;
-                    for (int i = 0; i < a.Length; i++) na.SetValue(Copy(a.GetValue(i), stub), i);
+                    for (int i = 0; i < a.Length; i++) na.SetValue(Copy(a.GetValue(i)), i);
                     return na;
                 }
                 if (v is IList list && type.IsGenericType)
                 {
                     var nl = (IList)Activator.CreateInstance(type);
                     m_map[v] = nl;
-                    foreach (object e in list) nl.Add(Copy(e, stub));
+                    foreach (object e in list) nl.Add(Copy(e));
                     return nl;
                 }
                 if (v is IDictionary dict && type.IsGenericType)
                 {
                     var nd = (IDictionary)Activator.CreateInstance(type);
                     m_map[v] = nd;
-                    foreach (DictionaryEntry e in dict) nd[Copy(e.Key, stub)] = Copy(e.Value, stub);
+                    foreach (DictionaryEntry e in dict) nd[Copy(e.Key)] = Copy(e.Value);
                     return nd;
                 }
                 if (type.Assembly == typeof(object).Assembly) return v;

@@ -12,7 +12,6 @@ namespace UnityEngine
         sealed class Data
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -38,19 +37,16 @@ namespace UnityEngine
             Save();
         }
 
-        static void Remove(string key) { D.ints.Remove(key); D.floats.Remove(key); D.strings.Remove(key); }
+        static void Remove(string key) { D.ints.Remove(key); D.strings.Remove(key); }
 
         public static void SetInt(string key, int value) => Set(D.ints, key, value);
-        public static void SetFloat(string key, float value) => Set(D.floats, key, value);
         public static void SetString(string key, string value) => Set(D.strings, key, value);
         public static int GetInt(string key, int defaultValue = 0) => D.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => D.floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => D.strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => D.ints.ContainsKey(key) || D.floats.ContainsKey(key) || D.strings.ContainsKey(key);
-        public static void DeleteKey(string key) { Remove(key); Save(); }
-        public static void DeleteAll() { D.ints.Clear(); D.floats.Clear(); D.strings.Clear(); Save(); }
+        public static bool HasKey(string key) => D.ints.ContainsKey(key) || D.strings.ContainsKey(key);
+        public static void DeleteAll() { D.ints.Clear(); D.strings.Clear(); Save(); }
 
-        public static void Save()
+        static void Save()
         {
             string json = JsonSerializer.Serialize(D, new JsonSerializerOptions { WriteIndented = true });
             File.WriteAllText(s_path, json);

@@ -4,18 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         internal static string s_active = "";
         static string s_pending;
         static readonly List<(AsyncOperation op, string scene)> s_loading = new List<(AsyncOperation, string)>();
-
-        public static Scene GetActiveScene() => new Scene { name = s_active };
 
         /// <summary>Switches at the end of this frame.</summary>
         public static void LoadScene(string sceneName) { s_pending = sceneName; }

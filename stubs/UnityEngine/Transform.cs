@@ -39,7 +39,6 @@ namespace UnityEngine
 
         static float Div(float a, float b) => b == 0 ? a : a / b;
 
-        public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
         public int childCount => m_children.Count;
         public Transform GetChild(int index) => m_children[index];
         public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
@@ -68,13 +67,8 @@ namespace UnityEngine
             get => m_parent == null ? m_localEuler : Norm(m_parent.eulerAngles + m_localEuler);
             set => m_localEuler = Norm(m_parent == null ? value : value - m_parent.eulerAngles);
         }
-        public Quaternion localRotation { get => Quaternion.Euler(m_localEuler); set => m_localEuler = value.eulerAngles; }
-        public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
         public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
         public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
 
         static Vector3 Norm(Vector3 e) => new Vector3(Norm(e.x), Norm(e.y), Norm(e.z));
         static float Norm(float a) { a %= 360f; return a < 0 ? a + 360f : a; }
@@ -82,20 +76,18 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 p) => position + p;
         public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p) => p - position;
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
 
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(Quaternion.Euler(eulerAngles)) * d;
 
-        public void Rotate(Vector3 eulers) => localEulerAngles = m_localEuler + eulers;
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+        /// <summary>Turns about an axis given in the object's own space.</summary>
+        public void Rotate(Vector3 axis, float angle) =>
+            localEulerAngles = (Quaternion.Euler(m_localEuler) * Quaternion.AngleAxis(angle, axis)).eulerAngles;
     }
 
     /// <summary>A UI transform: anchors, pivot and size inside the parent's rect (the screen for a root).</summary>
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin = new Vector2(.5f, .5f), anchorMax = new Vector2(.5f, .5f), pivot = new Vector2(.5f, .5f);
+        internal Vector2 anchorMin = new Vector2(.5f, .5f), anchorMax = new Vector2(.5f, .5f), pivot = new Vector2(.5f, .5f);
         public Vector2 sizeDelta = new Vector2(100, 100);
 
         internal override void CopyFrom(Transform t)

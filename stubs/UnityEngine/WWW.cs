@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             string redirect = Environment.GetEnvironmentVariable("WWW_REDIRECT");
             if (string.IsNullOrEmpty(redirect))
             {
@@ -39,7 +38,6 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; }
         public bool isDone => m_done;
         public string error => m_done ? m_error : null;
         public byte[] bytes => m_done ? m_bytes ?? new byte[0] : new byte[0];
