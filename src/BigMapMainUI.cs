@@ -106,6 +106,7 @@ public class BigMapMainUI : MonoBehaviour
         // Wipes all saved prefs, then resets the cached level and reloads the map so nothing old
         // is still in memory.
         PlayerPrefs.DeleteAll();
+        PlayerData.Instance().Init();
         GameInstance.Instance.CacheLevelInfo(-1, 0);
         GameInstance.Instance.ChangeBigMapScene();
     }

@@ -109,6 +109,7 @@ public class PlayerData : MonoBehaviour {
 		m_effect = PlayerPrefs.GetInt (EFFECT, 1);
 
 		// init levelinfo
+		m_levelInfos.Clear ();
 		var levelInfoStr = PlayerPrefs.GetString (LEVELINFO, JSONDEAFAULT);
 		try
 		{

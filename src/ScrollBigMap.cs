@@ -130,6 +130,7 @@ public class ScrollBigMap : MonoBehaviour {
         if (m_curFrameTouchDown) {
             m_dragon = true;
             m_scrolling = false;
+            m_scrollVec = Vector3.zero;
 
             m_lastTouchPos = TouchScreenPos();
 
