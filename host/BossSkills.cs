@@ -23,8 +23,9 @@ public static class BossSkills
 		Child<FlyCardController>(root, "FlyCardController");
 		Child<FollowBulletController>(root, "FollowBulletController").m_bulletPrefab = Tpl<FollowBullet>(f =>
 		{
-			FillRefs(f);
-			Off(f.m_bornEffect); Off(f.m_fireEffect); Off(f.m_bombEffect);
+			f.m_bornEffect = Fx(f, "born");
+			f.m_bombEffect = Fx(f, "bomb");
+			Off(FillRefs(f).m_fireEffect);
 		});
 		Child<HookController>(root, "HookController").m_hookPrefab = Tpl<Hook>(h =>
 		{
@@ -36,6 +37,7 @@ public static class BossSkills
 		Child<StoneController>(root, "StoneController").m_stonePrefab = Tpl<Stone>(s =>
 		{
 			s.m_spine = Spine(Go("fly", s.transform)).St("fly", 1).St("idle", 1);
+			Sprite(s.m_spine.transform, "turnip");
 			s.m_luoboL = Luobo(s.transform, "luoboL", -1.5f);
 			s.m_luoboR = Luobo(s.transform, "luoboR", 1.5f);
 			FillRefs(s);
@@ -57,7 +59,7 @@ public static class BossSkills
 		Child<RabbitBombController>(root, "RabbitBombController");
 		Child<GhostController>(root, "GhostController");
 		// The boss figure that steps in from a board edge for fly cards and rays (FlyCard, RayAni): "flycard" and "ray" events.
-		var action = Template(() => Spine(Go("bossAction")).St("idle", 1).St("flycard", 0.8f, Cb(0.4f, "flycard"), To(0.8f))
+		var action = Template(() => Spine(Sprite(null, "bossAction").gameObject).St("idle", 1).St("flycard", 0.8f, Cb(0.4f, "flycard"), To(0.8f))
 			.St("ray", 0.6f, Cb(0.3f, "ray"), To(0.6f, "ray_loop")).St("ray_loop", 2.4f, To(2.4f)).gameObject);
 		var creater = Child<BossSkillActionCreater>(root, "BossSkillActionCreater");
 		creater.m_leftRightPrefab = creater.m_topPrefab = creater.m_bottomPrefab = creater.m_leftRightRayPrefab = action;
@@ -75,8 +77,7 @@ public static class BossSkills
 						c.m_cardInLevePrefab = Tpl<FlyCard>(f =>
 						{
 							f.m_cardPrefab = Template(() => Sprite(null, "card").gameObject);
-							FillRefs(f);
-							Off(f.m_bombEffect);
+							f.m_bombEffect = Fx(f, "bomb");
 						});
 						c.m_speed = 4;
 						c.m_volume = Vol;
@@ -130,10 +131,9 @@ public static class BossSkills
 						c.m_cardInLevePrefab = Tpl<FlyCardInLevel2>(f =>
 						{
 							// Enters with "come", whose "over" event starts the slide.
-							f.m_cardSpine = Spine(Off(Go("card", f.transform))).St("come", 0.5f, Cb(0.5f, "over")).St("horizontal", 1).St("vertical", 1);
+							f.m_cardSpine = Spine(Off(Sprite(f.transform, "card2").gameObject)).St("come", 0.5f, Cb(0.5f, "over")).St("horizontal", 1).St("vertical", 1);
 							f.m_smokeBindObj = Go("smokeBind", f.m_cardSpine.transform);
-							FillRefs(f);
-							Off(f.m_smokeEffect);
+							f.m_smokeEffect = Fx(f, "smoke");
 						});
 						c.m_speed = 3;
 						c.m_volume = Vol;
@@ -141,7 +141,11 @@ public static class BossSkills
 					}, "level2FlyCardAttack")),
 					Group("circleCards", g => Cfg<CircleCardConfig>(g, 0, 1.5f, c =>
 					{
-						c.m_cardInLevePrefab = Tpl<CircleCard>(c => FillRefs(c));
+						c.m_cardInLevePrefab = Tpl<CircleCard>(k =>
+						{
+							Sprite(k.transform, "circleCard");
+							FillRefs(k);
+						});
 						c.m_bornPoses = G(-1, 100, 8, 100);
 						c.m_speed = 4;
 						c.m_volume = Vol;
@@ -172,9 +176,11 @@ public static class BossSkills
 						c.m_cardInLevePrefab = Tpl<FlyCardInLevel3>(f =>
 						{
 							f.m_cardSprites = new Sprite[4];
-							for (int i = 0; i < 4; i++) f.m_cardSprites[i] = new Sprite { name = "card3_" + i };
+							for (int i = 0; i < 4; i++) f.m_cardSprites[i] = Resources.Load<Sprite>("Sprites/card3_" + i);
+							f.m_renderEffect = Fx(f, "glow");
+							f.m_effect = Fx(f, "trail", true);
+							f.m_bombEffect = Fx(f, "bomb");
 							FillRefs(f);
-							Off(f.m_bombEffect);
 						});
 						c.m_speed = 5;
 						c.m_volume = Vol;
@@ -186,14 +192,15 @@ public static class BossSkills
 						c.m_prefab = Tpl<RabbitBomb>(r =>
 						{
 							// The hand that throws the bomb: its event starts the flight.
-							r.m_handPrefab = Template(() => At(Spine(Go("rabbitHand")).St("throw", 0.6f, Cb(0.5f, "throw")).gameObject, 0, 2.6f));
+							r.m_handPrefab = Template(() => At(Spine(Sprite(null, "rabbitHand").gameObject).St("throw", 0.6f, Cb(0.5f, "throw")).gameObject, 0, 2.6f));
 							r.m_rabbit = new GameObject[4];
 							for (int i = 0; i < 4; i++) r.m_rabbit[i] = Off(Image(r.transform, "rabbit").gameObject);
 							r.m_flyCurve = Arc();
 							r.m_rabithitBarrierEffectPrefab = FxTpl("rabbitHit");
 							r.m_hitBreakEffectPrefab = FxTpl("rabbitBreak");
+							r.m_bombEffect = Fx(r, "blast");
 							FillRefs(r);
-							Off(r.m_shadowObj); Off(r.m_bombObj); Off(r.m_bombEffect);
+							Off(r.m_shadowObj); Off(r.m_bombObj);
 						});
 						c.m_bornPoses = G(99, 99, 100, 100);
 						c.m_breakBarrier = c.m_bombBreakBarrier = true;
@@ -240,15 +247,16 @@ public static class BossSkills
 						{
 							h.m_spineNode = Go("spineNode", h.transform);
 							// Frozen until the walk ends, then plays out and its event sends the ghost away.
-							h.m_spine = Spine(Go("spine", h.m_spineNode.transform)).St("death", 1, Cb(1, "over"));
+							h.m_spine = Spine(Sprite(h.m_spineNode.transform, "ghost").gameObject).St("death", 1, Cb(1, "over"));
 							h.m_particleRoot = Go("particles", h.transform).transform;
 							Image(h.m_particleRoot, "ghostFire");
 							h.m_ray2 = Off(Go("rays", h.transform));
 							h.m_rays = new RayGhost[4];
 							for (int i = 0; i < 4; i++)
 							{
-								h.m_rays[i] = FillRefs(Child<RayGhost>(h.m_ray2.transform, "ray" + i));
-								h.m_rays[i].m_direct = (Direction)i;
+								var ray = h.m_rays[i] = Child<RayGhost>(h.m_ray2.transform, "ray" + i);
+								ray.m_rayNode = Image(ray.transform, "ghostRay").gameObject;
+								FillRefs(ray).m_direct = (Direction)i;
 							}
 							FillRefs(h);
 						});
@@ -281,8 +289,10 @@ public static class BossSkills
 		{
 			var r = Add<Boss4Render>(render);
 			r.m_spine = spine;
-			FillRefs(r);
-			Off(r.m_bladeEffect); Off(r.m_eyeEffect); Off(r.m_rayEffect);
+			r.m_bladeEffect = Fx(r, "blade");
+			r.m_fireEffect = Fx(r, "fire", true);
+			r.m_eyeEffect = Fx(r, "eye");
+			r.m_rayEffect = Fx(r, "call");
 		}
 	}
 
@@ -310,7 +320,7 @@ public static class BossSkills
 		var a = Add<Level3BulletSceneAni>(go);
 		a.m_lineSlotName = "line";
 		a.m_handSpine = Spine(Go("spine", go.transform), "line").St("idle", 1).St("kaiqiang", 0.4f, Cb(0.4f, "over"));
-		Off(Image(go.transform, "jianshe").gameObject);
+		Fx(a, "jianshe");
 		if (side == "Up") Spine(Go("line", a.m_handSpine.transform)).St("idle", 1).St("kaiqiang", 0.4f);
 		if (side == "Bottom") Add<Level3BulletMoveController>(go);
 	}
@@ -399,13 +409,22 @@ public static class BossSkills
 		return c.gameObject;
 	});
 
+	// A particle effect child of c (shows nothing once played), off unless on.
+	static GameObject Fx(Component c, string name, bool on = false)
+	{
+		var go = Go(name, c.transform);
+		Add<ParticleSystem>(go);
+		go.SetActive(on);
+		return go;
+	}
+
 	// An effect prefab (Utils.PlayEffectObj and the like).
 	static GameObject FxTpl(string name) => Template(() => Add<ParticleSystem>(Sprite(null, name).gameObject).gameObject);
 
 	static SpriteRenderer Sprite(Transform parent, string name)
 	{
 		var r = Child<SpriteRenderer>(parent, name);
-		r.sprite = new Sprite { name = name };
+		r.sprite = Resources.Load<Sprite>("Sprites/" + name);
 		r.size = Vol;
 		return r;
 	}

@@ -97,7 +97,7 @@ public class HeroWalk : MonoBehaviour
     }
     public void SetGridPos(Vector2Int grid)
     {
-        m_grid = grid;
+        CurGridPos = m_grid = grid;
         transform.position = Scene.GetGridCenterPos(m_grid, Scene.HeroLayer);
     }
 
