@@ -1,6 +1,5 @@
 // The battle: scene Main (cameras, UI, flow, grid, hero, box, orbs, skill controllers) and the battle's prefabs (each level's
 // boss with its scene and render, the heroes' spines, the octopus leg). Art stays placeholder; values are the inspector's.
-using System;
 using System.Collections.Generic;
 using Spine.Unity;
 using UnityEngine;
@@ -55,7 +54,7 @@ public static class BattleScene
 		scene.m_maxRow = Rows;
 		var hero = Add<Hero>(Go("Hero"));
 		hero.m_walker = Add<HeroWalk>(hero.gameObject);
-		Sprite(Add<BoxController>(Go("Box")).transform, "box");
+		Sprite(Add<BoxController>(At(Go("Box"), 0, -100)).transform, "box"); // off the grid until difficult mode
 		var grids = Add<AttackGridsController>(Go("AttackGrids"));
 		grids.m_rewards = new List<AttackGrid>();
 		grids.m_rewardPrefabs = new GameObject[Bullets.Length];
@@ -151,9 +150,14 @@ public static class BattleScene
 	static GameEnd EndUi(Transform ui)
 	{
 		var e = Add<GameEnd>(Off(Ui(ui, "GameEnd").gameObject));
+		e.m_objWin = Image(e.transform, "Win", "victory").gameObject; // the stars and the reward belong to the victory panel
 		e.m_stars = new GameObject[3];
 		for (int i = 0; i < 3; i++)
-			e.m_stars[i] = Image(e.transform, "star" + (i + 1), "star").gameObject;
+			e.m_stars[i] = Image(e.m_objWin.transform, "star" + (i + 1), "star").gameObject;
+		e.m_money = Text(e.m_objWin.transform, "money");
+		e.m_objFail = Image(e.transform, "Fail", "failed").gameObject;
+		e.m_btnDouble = Button(e.m_objWin.transform, "m_btnDouble"); // each ad button belongs to its panel
+		e.m_btnReborn = Button(e.m_objFail.transform, "m_btnReborn");
 		FillRefs(e);
 		Button(e.transform, "Again");
 		Button(e.transform, "Quit");
@@ -217,7 +221,7 @@ public static class BattleScene
 			BossSkills.DecorateRender(r.gameObject, c);
 			return r.gameObject;
 		});
-		boss.m_skillGroups = c == 0 ? NewbieSkill() : BossSkills.SkillGroups(c) ?? new SkillGroupInfo[0];
+		boss.m_skillGroups = c == 0 ? NewbieSkill() : BossSkills.SkillGroups(c);
 		if (c == 0)
 			Add<BossNewbie>(boss.gameObject);
 		return boss.gameObject;
@@ -248,11 +252,10 @@ public static class BattleScene
 		return r;
 	}
 
-	static SpineHelper Spine(GameObject go, params string[] slots)
+	static SpineHelper Spine(GameObject go)
 	{
 		var s = Add<SpineHelper>(go);
 		s.m_skeletonAnimator = Add<SkeletonAnimator>(go);
-		s.m_skeletonAnimator.separatorSlotNames = slots;
 		s.m_animator = Add<Animator>(go);
 		return s;
 	}

@@ -41,8 +41,8 @@ public class BoxController : MonoBehaviour {
 		s_instance = this;
 
 		m_offset = new Vector2Int[5];
-		m_offset[(int)DIRECTION.D_Down] = new Vector2Int(0, -1);
-		m_offset[(int)DIRECTION.D_Up] = new Vector2Int(0, 1);
+		m_offset[(int)DIRECTION.D_Down] = new Vector2Int(0, 1);
+		m_offset[(int)DIRECTION.D_Up] = new Vector2Int(0, -1);
 		m_offset[(int)DIRECTION.D_Left] = new Vector2Int(-1, 0);
 		m_offset[(int)DIRECTION.D_Right] = new Vector2Int(1, 0);
 	}

@@ -46,9 +46,6 @@ public class GameEnd : MonoBehaviour
         {
             m_btnReborn.gameObject.SetActive(GameFlowController.Instance.RebornChance);
          }
-
-        m_btnDouble.gameObject.SetActive(false);
-        m_btnReborn.gameObject.SetActive(false);
     }
 
     public void OnClickQuit()
@@ -129,6 +126,6 @@ public class GameEnd : MonoBehaviour
                 m_btnReborn.interactable = true;
             }
         };
-        YomobHelper.Instance.PlayDoubleRewardAd(AdResult);
+        YomobHelper.Instance.PlayReBornAd(AdResult);
     }
 }

@@ -54,8 +54,8 @@ public class HeroWalk : MonoBehaviour
         CurGridPos = m_grid;
         // Indexed by the DIRECTION value, so every direction used must be below 5.
         m_offset = new Vector2Int[5];
-        m_offset[(int)DIRECTION.D_Down] = new Vector2Int(0, -1);
-        m_offset[(int)DIRECTION.D_Up] = new Vector2Int(0, 1);
+        m_offset[(int)DIRECTION.D_Down] = new Vector2Int(0, 1);
+        m_offset[(int)DIRECTION.D_Up] = new Vector2Int(0, -1);
         m_offset[(int)DIRECTION.D_Left] = new Vector2Int(-1, 0);
         m_offset[(int)DIRECTION.D_Right] = new Vector2Int(1, 0);
 

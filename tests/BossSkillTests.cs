@@ -273,7 +273,7 @@ public class BossSkillTests : GameTestBase
 		Battle(4, 2, 0);
 		for (int y = 1; y < 8; y++)
 			Cast<StoneWallConfig>(c => c.m_bornPoses = Enumerable.Range(0, 8).Select(x => new Vector2Int(x, y)).ToArray(), 8);
-		Run("click HeroWalk.OnWalkUp\nwait 0.5");
+		Run("click HeroWalk.OnWalkDown\nwait 0.5");
 		Assert.Equal(new Vector2Int(2, 0), HeroWalk.CurGridPos);
 		Wait(8);
 		var orbs = GameFlowController.Instance.m_attckGrids.m_rewards;
