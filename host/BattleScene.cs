@@ -28,7 +28,7 @@ public static class BattleScene
 			int type = t;
 			EngineHost.RegisterPrefab("Hero/hero_" + t, () => HeroSpine(type));
 		}
-		EngineHost.RegisterPrefab("HeroSkill/hero_5_leg", () => Spine(Go("hero_5_leg")).St("born", 1).gameObject);
+		EngineHost.RegisterPrefab("HeroSkill/hero_5_leg", () => SpineRenderer(Go("hero_5_leg")).St("born", 1).gameObject);
 	}
 
 	static void BuildMain()
@@ -189,7 +189,7 @@ public static class BattleScene
 	static GameObject HeroSpine(int type)
 	{
 		string ev = type == 4 ? "blade" : type == 5 ? "octopus" : null;
-		var s = Spine(Go("hero_" + type)).St("idle", 1).St("hit", 0.4f, To(0.4f))
+		var s = SpineRenderer(Go("hero_" + type)).St("idle", 1).St("hit", 0.4f, To(0.4f))
 			.St("attack", 0.8f, ev == null ? new[] { To(0.8f) } : new[] { Cb(0.5f, ev), To(0.8f) })
 			.St("death", 1.5f, Cb(1.5f, "deathover"));
 		Sprite(s.transform, "hero_" + type);
@@ -214,7 +214,7 @@ public static class BattleScene
 		boss.m_bossRenderPrefab = Template(() =>
 		{
 			var r = Add<BossRender>(Go("render"));
-			r.m_spine = Spine(At(Go("sp_spine", r.transform), 0, 2.8f)).St("idle", 1).St("normalAttack", 1, To(1))
+			r.m_spine = SpineRenderer(At(Go("sp_spine", r.transform), 0, 2.8f)).St("idle", 1).St("normalAttack", 1, To(1))
 				.St("followAttack1", 1, To(1)).St("death", 2);
 			Sprite(r.m_spine.transform, "boss" + c);
 			r.m_targetPos = At(Go("target", r.transform), 0, 2.6f).transform;
@@ -251,22 +251,4 @@ public static class BattleScene
 		r.size = new Vector2(Cell, Cell);
 		return r;
 	}
-
-	static SpineHelper Spine(GameObject go)
-	{
-		var s = Add<SpineHelper>(go);
-		s.m_skeletonAnimator = Add<SkeletonAnimator>(go);
-		s.m_animator = Add<Animator>(go);
-		return s;
-	}
-
-	static SpineHelper St(this SpineHelper s, string name, float length, params AnimEvent[] events)
-	{
-		s.m_animator.AddState(name, length, events);
-		return s;
-	}
-
-	static AnimEvent Cb(float t, string name) => new AnimEvent(t, "OnAniCallBack", name);
-	// The end of a state: back to idle (Unity's transition), through SpineHelper.PlayAni.
-	static AnimEvent To(float t) => new AnimEvent(t, "PlayAni", "idle");
 }

@@ -36,7 +36,7 @@ public static class BossSkills
 		Child<RayController>(root, "RayController");
 		Child<StoneController>(root, "StoneController").m_stonePrefab = Tpl<Stone>(s =>
 		{
-			s.m_spine = Spine(Go("fly", s.transform)).St("fly", 1).St("idle", 1);
+			s.m_spine = SpineRenderer(Go("fly", s.transform)).St("fly", 1).St("idle", 1);
 			Sprite(s.m_spine.transform, "turnip");
 			s.m_luoboL = Luobo(s.transform, "luoboL", -1.5f);
 			s.m_luoboR = Luobo(s.transform, "luoboR", 1.5f);
@@ -59,7 +59,7 @@ public static class BossSkills
 		Child<RabbitBombController>(root, "RabbitBombController");
 		Child<GhostController>(root, "GhostController");
 		// The boss figure that steps in from a board edge for fly cards and rays (FlyCard, RayAni): "flycard" and "ray" events.
-		var action = Template(() => Spine(Sprite(null, "bossAction").gameObject).St("idle", 1).St("flycard", 0.8f, Cb(0.4f, "flycard"), To(0.8f))
+		var action = Template(() => SpineRenderer(Sprite(null, "bossAction").gameObject).St("idle", 1).St("flycard", 0.8f, Cb(0.4f, "flycard"), To(0.8f))
 			.St("ray", 0.6f, Cb(0.3f, "ray"), To(0.6f, "ray_loop")).St("ray_loop", 2.4f, To(2.4f)).gameObject);
 		var creater = Child<BossSkillActionCreater>(root, "BossSkillActionCreater");
 		creater.m_leftRightPrefab = creater.m_topPrefab = creater.m_bottomPrefab = creater.m_leftRightRayPrefab = action;
@@ -131,7 +131,7 @@ public static class BossSkills
 						c.m_cardInLevePrefab = Tpl<FlyCardInLevel2>(f =>
 						{
 							// Enters with "come", whose "over" event starts the slide.
-							f.m_cardSpine = Spine(Off(Sprite(f.transform, "card2").gameObject)).St("come", 0.5f, Cb(0.5f, "over")).St("horizontal", 1).St("vertical", 1);
+							f.m_cardSpine = SpineRenderer(Off(Sprite(f.transform, "card2").gameObject)).St("come", 0.5f, Cb(0.5f, "over")).St("horizontal", 1).St("vertical", 1);
 							f.m_smokeBindObj = Go("smokeBind", f.m_cardSpine.transform);
 							f.m_smokeEffect = Fx(f, "smoke");
 						});
@@ -192,7 +192,7 @@ public static class BossSkills
 						c.m_prefab = Tpl<RabbitBomb>(r =>
 						{
 							// The hand that throws the bomb: its event starts the flight.
-							r.m_handPrefab = Template(() => At(Spine(Sprite(null, "rabbitHand").gameObject).St("throw", 0.6f, Cb(0.5f, "throw")).gameObject, 0, 2.6f));
+							r.m_handPrefab = Template(() => At(SpineRenderer(Sprite(null, "rabbitHand").gameObject).St("throw", 0.6f, Cb(0.5f, "throw")).gameObject, 0, 2.6f));
 							r.m_rabbit = new GameObject[4];
 							for (int i = 0; i < 4; i++) r.m_rabbit[i] = Off(Image(r.transform, "rabbit").gameObject);
 							r.m_flyCurve = Arc();
@@ -225,7 +225,7 @@ public static class BossSkills
 							// The beam's head: comes in ("come"), arms the hit test every half second, goes out ("out").
 							var head = Template(() =>
 							{
-								var s = Spine(Go("rayHead")).St("Idle", 1).St("ComeAni", 0.5f, Cb(0.5f, "come"), To(0.5f, "RayLoop"))
+								var s = SpineRenderer(Go("rayHead")).St("Idle", 1).St("ComeAni", 0.5f, Cb(0.5f, "come"), To(0.5f, "RayLoop"))
 									.St("RayLoop", 0.5f, Cb(0.1f, "hittest"), To(0.5f, "RayLoop")).St("OutAni", 0.5f, Cb(0.5f, "out"));
 								var h = Add<RayHeadController>(s.gameObject);
 								h.m_animator = s.m_animator;
@@ -247,7 +247,7 @@ public static class BossSkills
 						{
 							h.m_spineNode = Go("spineNode", h.transform);
 							// Frozen until the walk ends, then plays out and its event sends the ghost away.
-							h.m_spine = Spine(Sprite(h.m_spineNode.transform, "ghost").gameObject).St("death", 1, Cb(1, "over"));
+							h.m_spine = SpineRenderer(Sprite(h.m_spineNode.transform, "ghost").gameObject).St("death", 1, Cb(1, "over"));
 							h.m_particleRoot = Go("particles", h.transform).transform;
 							Image(h.m_particleRoot, "ghostFire");
 							h.m_ray2 = Off(Go("rays", h.transform));
@@ -319,14 +319,14 @@ public static class BossSkills
 		ani.AddState("HandOutAni", 0.5f);
 		var a = Add<Level3BulletSceneAni>(go);
 		a.m_lineSlotName = "line";
-		a.m_handSpine = Spine(Go("spine", go.transform), "line").St("idle", 1).St("kaiqiang", 0.4f, Cb(0.4f, "over"));
+		a.m_handSpine = SpineRenderer(Go("spine", go.transform), "line").St("idle", 1).St("kaiqiang", 0.4f, Cb(0.4f, "over"));
 		Fx(a, "jianshe");
-		if (side == "Up") Spine(Go("line", a.m_handSpine.transform)).St("idle", 1).St("kaiqiang", 0.4f);
+		if (side == "Up") SpineRenderer(Go("line", a.m_handSpine.transform)).St("idle", 1).St("kaiqiang", 0.4f);
 		if (side == "Bottom") Add<Level3BulletMoveController>(go);
 	}
 
 	static SpineHelper Luobo(Transform parent, string name, float x) =>
-		Spine(Off(At(Go(name, parent), x, 3))).St("idle", 1).St("rengluobu", 0.8f, Cb(0.8f, "over"));
+		SpineRenderer(Off(At(Go(name, parent), x, 3))).St("idle", 1).St("rengluobu", 0.8f, Cb(0.8f, "over"));
 
 	static GameObject FirewallExtra() => Tpl<FirwallExtraEffect>(e =>
 	{
@@ -337,7 +337,7 @@ public static class BossSkills
 			e.m_animator.AddState(side + "Coming", 0.5f);
 			e.m_animator.AddState(side + "Out", 0.5f, Ev(0.5f, "OnOutEvent"));
 		}
-		e.m_spines = new[] { Spine(Go("grill1", e.transform), "img0", "img1", "img2"), Spine(Go("grill2", e.transform), "img0", "img1", "img2") };
+		e.m_spines = new[] { SpineRenderer(Go("grill1", e.transform), "img0", "img1", "img2"), SpineRenderer(Go("grill2", e.transform), "img0", "img1", "img2") };
 	});
 
 	static void Fire<T>(GameObject g, float gap, GameObject extra, string action, Action<T> set) where T : FireWallConfig =>
@@ -429,25 +429,7 @@ public static class BossSkills
 		return r;
 	}
 
-	static SpineHelper Spine(GameObject go, params string[] slots)
-	{
-		var s = Add<SpineHelper>(go);
-		s.m_skeletonAnimator = Add<SkeletonAnimator>(go);
-		s.m_skeletonAnimator.separatorSlotNames = slots;
-		s.m_animator = Add<Animator>(go);
-		return s;
-	}
-
-	static SpineHelper St(this SpineHelper s, string name, float length, params AnimEvent[] events)
-	{
-		s.m_animator.AddState(name, length, events);
-		return s;
-	}
-
 	static AnimEvent Ev(float t, string function) => new AnimEvent(t, function);
-	static AnimEvent Cb(float t, string name) => new AnimEvent(t, "OnAniCallBack", name);
-	// The end of a state: on to the next one (Unity's transition), through SpineHelper.PlayAni.
-	static AnimEvent To(float t, string next = "idle") => new AnimEvent(t, "PlayAni", next);
 
 	static AnimationCurve Arc() => new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
 

@@ -1,6 +1,7 @@
 // Builder helpers the host's scene and prefab builders share: objects, components, inspector references, buttons, texts, colliders.
 using System;
 using System.Reflection;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -85,4 +86,24 @@ public static class Build
 		go.SetActive(false);
 		return go;
 	}
+
+	// A spine renderer: SpineHelper with its SkeletonAnimator (these slots) and Animator.
+	public static SpineHelper SpineRenderer(GameObject go, params string[] slots)
+	{
+		var s = Add<SpineHelper>(go);
+		s.m_skeletonAnimator = Add<SkeletonAnimator>(go);
+		s.m_skeletonAnimator.separatorSlotNames = slots;
+		s.m_animator = Add<Animator>(go);
+		return s;
+	}
+
+	public static SpineHelper St(this SpineHelper s, string name, float length, params AnimEvent[] events)
+	{
+		s.m_animator.AddState(name, length, events);
+		return s;
+	}
+
+	public static AnimEvent Cb(float t, string name) => new AnimEvent(t, "OnAniCallBack", name);
+	// The end of a state: on to the next one (Unity's transition), through SpineHelper.PlayAni.
+	public static AnimEvent To(float t, string next = "idle") => new AnimEvent(t, "PlayAni", next);
 }

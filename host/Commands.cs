@@ -92,11 +92,18 @@ public static class Commands
 				case Slider s: sb.Append(" slider " + s.value.ToString("0.##", CultureInfo.InvariantCulture) + "/" + s.maxValue); break;
 				case Button b: sb.Append(b.interactable ? " [button]" : " [button off]"); break;
 				case Image i: if (i.enabled && i.sprite) sb.Append(" image " + i.sprite.name); break;
-				case SpriteRenderer r: if (r.sprite && InView(t.position)) sb.Append(" sprite " + r.sprite.name); break;
+				case SpriteRenderer r: if (r.sprite && InView(t.position)) sb.Append(" sprite " + r.sprite.name + " at " + At(t.position)); break;
 				case SkeletonAnimator k: foreach (var s in k.separatorSlots) sb.Append(" " + s.Name + "=" + s.Attachment?.Name); break;
 			}
 		if (sb.Length > 0) Console.WriteLine(path + ":" + sb);
 		foreach (Transform ch in t) Show(ch, path + "/" + ch.name);
+	}
+
+	// The screen point of a world position, where a player sees it.
+	static string At(Vector3 p)
+	{
+		p = Camera.main ? Camera.main.WorldToScreenPoint(p) : p;
+		return FormattableString.Invariant($"({p.x:0},{p.y:0})");
 	}
 
 	// A world sprite shows when the main camera sees its position.
