@@ -362,6 +362,7 @@ public class BattleTests : GameTestBase
 		KillBoss();
 		int money = Data.GetMoney();
 		var end = Flow.m_uiManager.m_gameendUI;
+		Assert.Contains("GameEnd/Win/m_btnDouble: [button]", Screen());
 		Run("click GameEnd.OnClickDoubleReward");
 		Assert.True(end.m_btnDouble.interactable);
 		Assert.Equal(money, Data.GetMoney());
@@ -374,6 +375,7 @@ public class BattleTests : GameTestBase
 		Enter(1, 1);
 		Hero.DeltaHP(-Hero.m_life, SkillType.ST_Normal);
 		Run("wait 2");
+		Assert.Contains("GameEnd/Fail/m_btnReborn: [button]", Screen());
 		TGSDK.AdReady = true;
 		Run("click GameEnd.OnClickReborn\nwait 0.2");
 		Assert.Contains("BattleUI/Reborn/time: \"3\"", Screen());
