@@ -100,9 +100,9 @@ public static class MapScene
 		MapButton(map, "House", FunctionType.House, -4.5f, 5);
 		MapButton(map, "Shop", FunctionType.Shop, 4.5f, 5);
 		MapButton(map, "Setting", FunctionType.Settting, 4.5f, 20);
-		Level(map, 0, 1, 0, 7);
+		Level(map, 0, 1, 0, 12);
 		for (int k = 1; k <= 20; k++)
-			Level(map, (k + 4) / 5, (k - 1) % 5 + 1, k % 2 == 1 ? -2 : 2, 7 + 4.5f * k);
+			Level(map, (k + 4) / 5, (k - 1) % 5 + 1, k % 2 == 1 ? -2 : 2, 12 + 4.5f * k);
 
 		var root = Go("UIRoot").transform;
 		var main = Go("MainUI", root).AddComponent<BigMapMainUI>();

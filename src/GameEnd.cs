@@ -41,10 +41,12 @@ public class GameEnd : MonoBehaviour
             }
 
             m_btnDouble.gameObject.SetActive(true);
+            m_btnDouble.interactable = true;
         }
         else
         {
             m_btnReborn.gameObject.SetActive(GameFlowController.Instance.RebornChance);
+            m_btnReborn.interactable = true;
          }
     }
 

@@ -371,8 +371,11 @@ public class BattleTests : GameTestBase
 		Assert.Equal(money + end.m_rewardMoney, Data.GetMoney());
 		Assert.Contains("Win/money: \"+" + 2 * end.m_rewardMoney + "\"", Screen());
 
-		Run("click GameEnd.OnClickQuit\nwait 2");
-		Enter(1, 1);
+		Run("click GameEnd.OnClickAgain\nwait 2");
+		KillBoss();
+		Assert.Contains("GameEnd/Win/m_btnDouble: [button]", Screen());   // pressable again after the last ad
+		Run("click GameEnd.OnClickAgain\nwait 2");
+		Boss.Instance.SetSkillForGuide(86400);
 		Hero.DeltaHP(-Hero.m_life, SkillType.ST_Normal);
 		Run("wait 2");
 		Assert.Contains("GameEnd/Fail/m_btnReborn: [button]", Screen());

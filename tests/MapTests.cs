@@ -56,7 +56,7 @@ public class MapTests : GameTestBase
 		Veteran();
 		Assert.Contains("camera y=11.56", Screen());
 		string s = Run("drag 540 1400 540 400\nwait 3\nscreen");
-		Assert.Contains("camera y=38.5", s);   // the highest level reached, 2-2, caps the scroll
+		Assert.Contains("camera y=43.5", s);   // the highest level reached, 2-2, caps the scroll
 		Assert.Contains("m_bottomScrollTip", s);
 		Assert.DoesNotContain("m_topScrollTip", s);
 		s = Run("drag 540 400 540 1800 5\nwait 3\nscreen");
