@@ -244,11 +244,5 @@ public static class BattleScene
 		return cfg.gameObject;
 	}) } };
 
-	static SpriteRenderer Sprite(Transform parent, string name)
-	{
-		var r = Child<SpriteRenderer>(parent, name);
-		r.sprite = Resources.Load<Sprite>("Sprites/" + name);
-		r.size = new Vector2(Cell, Cell);
-		return r;
-	}
+	static SpriteRenderer Sprite(Transform parent, string name) => Build.Sprite(parent, name, "Sprites/" + name, new Vector2(Cell, Cell));
 }

@@ -421,13 +421,7 @@ public static class BossSkills
 	// An effect prefab (Utils.PlayEffectObj and the like).
 	static GameObject FxTpl(string name) => Template(() => Add<ParticleSystem>(Sprite(null, name).gameObject).gameObject);
 
-	static SpriteRenderer Sprite(Transform parent, string name)
-	{
-		var r = Child<SpriteRenderer>(parent, name);
-		r.sprite = Resources.Load<Sprite>("Sprites/" + name);
-		r.size = Vol;
-		return r;
-	}
+	static SpriteRenderer Sprite(Transform parent, string name) => Build.Sprite(parent, name, "Sprites/" + name, Vol);
 
 	static AnimEvent Ev(float t, string function) => new AnimEvent(t, function);
 

@@ -51,6 +51,15 @@ public static class Build
 		return img;
 	}
 
+	// A world sprite: a SpriteRenderer with the placeholder sprite at that Resources path and the size the code reads as its extent.
+	public static SpriteRenderer Sprite(Transform parent, string name, string path, Vector2 size = default)
+	{
+		var r = Child<SpriteRenderer>(parent, name);
+		r.sprite = Resources.Load<Sprite>(path);
+		r.size = size;
+		return r;
+	}
+
 	// A Text; with a key, UITextLangaugeSet fills it in the current language.
 	public static Text Text(Transform parent, string name, string key = null)
 	{

@@ -254,12 +254,7 @@ public static class MapScene
 		return go;
 	}
 
-	static SpriteRenderer Spr(Transform parent, string name, string sprite)
-	{
-		var r = Child<SpriteRenderer>(parent, name);
-		r.sprite = Resources.Load<Sprite>("BigMap/" + sprite);
-		return r;
-	}
+	static SpriteRenderer Spr(Transform parent, string name, string sprite) => Sprite(parent, name, "BigMap/" + sprite);
 
 	// ImageLanguage's sprites for Chinese (index 0) and English (1); no per-state button sprites.
 	static void Sprites(ImageLanguage il, string path)
