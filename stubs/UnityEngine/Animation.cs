@@ -95,8 +95,7 @@ namespace UnityEngine
             foreach (AnimEvent e in s.events)
             {
                 if (e.time < from || e.time > to || e.time == to && !m_ended) continue;
-                if (e.arg == null) gameObject.SendMessage(e.function);
-                else gameObject.SendMessage(e.function, e.arg);
+                gameObject.SendMessage(e.function, e.arg);   // a null arg sends none
                 if (plays != m_plays || m_cur != s) return; // a handler started another state or disabled the animator
             }
         }
