@@ -439,7 +439,7 @@ public class BattleTests : GameTestBase
 	}
 }
 
-// JOBS 24: Main opened first lists levels 3 to the last; a level starts directly; the control mode switches.
+// JOBS 24: Main opened first lists levels 3 to the last; a level starts directly; the control mode switches; quitting ends it.
 public class BattleMenuTests : GameTestBase
 {
 	public BattleMenuTests() : base("Main") { }
@@ -456,5 +456,8 @@ public class BattleMenuTests : GameTestBase
 		Assert.True(GameFlowController.Instance.IsGaming());
 		Assert.NotNull(GameObject.Find("GameFlow/BossLevel3-1(Clone)"));
 		Assert.DoesNotContain("MenuUI", Screen());
+		Run("click BattleUI.OnClickPauseButton\nclick SettingUI.OnQuitGame\nwait 3");
+		Assert.Contains("GameEnd/Fail: image failed", Screen());
+		Assert.Contains("MenuUI/Levels/level_3", Run("click GameEnd.OnClickQuit\nwait 1\nscreen"));
 	}
 }
