@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 public class AttackBulletConfig
 {
@@ -29,12 +30,12 @@ public class AttackBulletConfig
         m_attribute = row[index++]; 
         m_desc = row[index++];
         m_money = int.Parse(row[index++]);
-        m_flushCD = float.Parse(row[index++]);
+        m_flushCD = float.Parse(row[index++], CultureInfo.InvariantCulture);
         m_baseDamage = int.Parse(row[index++]);
-        m_bufferTime = float.Parse(row[index++]);
-        m_params[0] = float.Parse(row[index++]);
-        m_params[1] = float.Parse(row[index++]);
-        m_params[2] = float.Parse(row[index++]);
+        m_bufferTime = float.Parse(row[index++], CultureInfo.InvariantCulture);
+        m_params[0] = float.Parse(row[index++], CultureInfo.InvariantCulture);
+        m_params[1] = float.Parse(row[index++], CultureInfo.InvariantCulture);
+        m_params[2] = float.Parse(row[index++], CultureInfo.InvariantCulture);
         return true;
     }
 }

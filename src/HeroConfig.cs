@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -33,17 +34,16 @@ public class HeroConfig
         // The fourth column is skipped on purpose; removing this shifts every later field by one.
         curIdx++;
         m_money = Int32.Parse(row[curIdx++]);
-        // float.Parse follows the current culture, so a decimal point may fail to parse on devices
-        // using a comma.
-        m_speed = float.Parse(row[curIdx++]);
+        // The table writes decimals with a point, whatever the device's culture.
+        m_speed = float.Parse(row[curIdx++], CultureInfo.InvariantCulture);
         m_hp = Int32.Parse(row[curIdx++]);
         m_heroName = row[curIdx++];
         m_desc = row[curIdx++];
 
-        m_skillCD = float.Parse(row[curIdx++]);
-        m_params[0] = float.Parse(row[curIdx++]);
-        m_params[1] = float.Parse(row[curIdx++]);
-        m_params[2] = float.Parse(row[curIdx++]);
+        m_skillCD = float.Parse(row[curIdx++], CultureInfo.InvariantCulture);
+        m_params[0] = float.Parse(row[curIdx++], CultureInfo.InvariantCulture);
+        m_params[1] = float.Parse(row[curIdx++], CultureInfo.InvariantCulture);
+        m_params[2] = float.Parse(row[curIdx++], CultureInfo.InvariantCulture);
         return true;
     }
 }

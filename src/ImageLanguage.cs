@@ -20,9 +20,11 @@ public class ImageLanguage : MonoBehaviour {
 		SpriteRenderer spriteRendererUI = GetComponent<SpriteRenderer>();
 		if (spriteRendererUI)
 		{
-			// This path has no length check, so imagesSprites needs an entry for every language
-			// index.
-			spriteRendererUI.sprite = imagesSprites[languageIndex];
+			// As for an Image, a missing language entry leaves the sprite as it is.
+			if (imagesSprites.Length > languageIndex)
+			{
+				spriteRendererUI.sprite = imagesSprites[languageIndex];
+			}
 			return; //只有单image
 		}
 		

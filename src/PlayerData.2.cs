@@ -243,7 +243,11 @@ public class PlayerData : MonoBehaviour {
 
 		Action<DateTime> recordTime = (DateTime dateNetTime) =>
 		{
-			PlayerPrefs.SetString (ACTIONTIME, dateNetTime.ToOADate ().ToString ());
+			// A running recovery keeps the time its timer saved (ActionRecoverTriger).
+			if (!m_bRecovering)
+			{
+				PlayerPrefs.SetString (ACTIONTIME, dateNetTime.ToOADate ().ToString ());
+			}
 		};
 		
 		StartCoroutine(GetNetworkTime(recordTime));

@@ -156,6 +156,8 @@ public class ScrollBigMap : MonoBehaviour {
             if (pixelDis >= 3) {
                 m_scrollVec = Camera.main.ScreenToWorldPoint(m_lastTouchPos) - Camera.main.ScreenToWorldPoint(currentTouchPos);
                 m_lastTouchPos = currentTouchPos;
+                // A drag is no tap: its release clicks nothing.
+                m_downObj = null;
 
                 move.y  = m_scrollVec.y;
             }

@@ -84,7 +84,7 @@ public class TigerData
 			
 			for (int i = 0; i < specialItems.Count; i++)
 			{
-				int swapIndex = UnityEngine.Random.Range(0, specialItems.Count);
+				int swapIndex = UnityEngine.Random.Range(i, specialItems.Count);
 				int temp = specialItems[i];
 				specialItems[i] = specialItems[swapIndex];
 				specialItems[swapIndex] = temp;
@@ -123,6 +123,10 @@ public class TigerData
 				}
 			}
 
+			// Nothing was given, so the prize keeps its stock.
+			if (rewardConfig.m_total != 0) {
+				PlayerPrefs.SetInt("tiger_" + rewardConfig.m_id, PlayerPrefs.GetInt("tiger_" + rewardConfig.m_id) + 1);
+			}
 			return false;
 		}
 		

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -23,7 +24,7 @@ public class TigerMachineConfig
         m_count = Int32.Parse(row[curIdx++]);
         m_total = Int32.Parse(row[curIdx++]);
         // m_odds is kept as parsed; the values are never checked or normalised here.
-        m_odds = float.Parse(row[curIdx++]);
+        m_odds = float.Parse(row[curIdx++], CultureInfo.InvariantCulture);
 
         string item = row[curIdx];
         string[] ss = item.Split('-');

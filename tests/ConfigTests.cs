@@ -1,5 +1,6 @@
 // The config tables every job rests on: how CSVFileHelper splits a text asset read through Resources.Load, and what the shipped tables give.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -42,6 +43,24 @@ public class ConfigTests : GameTestBase
 		Assert.Equal(402, HeroConfigs.Instance().GetConfig(4, 2).m_heroID);
 		Assert.Equal(3, AttackBulletConfigs.Instance().GetMaxLevel(6));
 		Assert.Equal(603, AttackBulletConfigs.Instance().GetConfig(6, 3).m_itemID);
+	}
+
+	[Fact]
+	public void TablesReadTheirDecimalPointsOnADeviceThatWritesDecimalCommas()
+	{
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			HostApp.Boot("BigMap");
+			Assert.Equal(4.5f, HeroConfigs.Instance().GetConfig(1, 3).m_speed);
+			Assert.Equal(2.5f, AttackBulletConfigs.Instance().GetConfig(4, 1).m_flushCD);
+			Assert.Equal(0.125f, TigerMachineConfigs.Instance().GetConfigs()[1].m_odds);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

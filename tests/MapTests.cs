@@ -62,6 +62,8 @@ public class MapTests : GameTestBase
 		s = Run("drag 540 400 540 1800 5\nwait 3\nscreen");
 		Assert.Contains("camera y=11.56", s);
 		Assert.Contains("m_topScrollTip", s);
+		Assert.Contains("camera y=12.92", Run("drag 200 1000 200 900\nwait 3\nscreen"));
+		Assert.Contains("camera y=12.92", Run("tap 200 900\nwait 3\nscreen"));   // a tap after a drag does not glide
 	}
 
 	[Fact]
@@ -71,6 +73,8 @@ public class MapTests : GameTestBase
 		Assert.NotNull(GameObject.Find("Level2-2/LevelNormal(Clone)"));
 		Assert.Null(GameObject.Find("Level2-3/LevelNormal(Clone)"));
 		Assert.Null(GameObject.Find("GuideLevel/HitTip"));
+		Vector3 p = Camera.main.WorldToScreenPoint(GameObject.Find("Level1-1").transform.position);
+		Assert.DoesNotContain("SelectLevel", Run(FormattableString.Invariant($"drag {p.x} {p.y} {p.x} {p.y - 100}\nwait 1\nscreen")));   // a drag is no tap
 		string s = TapOn("Level1-2") + Screen();
 		Assert.Contains("SelectLevel/m_levelName: \"1-2\"", s);
 		Assert.Contains("SelectLevel/star2", s);
