@@ -148,7 +148,7 @@ public class Boss : MonoBehaviour
                     } while (validBefore && config.m_gapTime == 0);
                 }
                 else
-                    m_groupSkillsTime[ii] -= Time.deltaTime;
+                    m_groupSkillsTime[ii] -= deltaTime;
 
                 // Despite the name, this is true while at least one skill can still fire. The
                 // group only ends when none can.

@@ -88,10 +88,10 @@ public class BossNewbie : MonoBehaviour
     void OnBossDoSkillEvent(SkillBaseConfig skillConfig)
     {
         // The first skill leads to the hero HP step, which chains to the boss skill step. Later
-        // skills in that step repeat it.
+        // skills in that step repeat it; once the hero HP step has come, no skill shows it again.
         if (m_curStep == NewbieStep.NS_BossSkill)
             GuideBossSkill();
-        else
+        else if (m_curStep < NewbieStep.NS_HeroHP)
             StartCoroutine(GuideHeroHP());
     }
 
@@ -111,7 +111,9 @@ public class BossNewbie : MonoBehaviour
     void OnGuideSkillOver(bool heroHit)
     {
         // If the hero was hit, the boss attacks again after 0.5 seconds so the player retries.
-        // Otherwise the guide ends.
+        // Otherwise the guide ends. A card after the end leads to nothing.
+        if (m_curStep == NewbieStep.NS_End)
+            return;
         if (heroHit)
             Boss.Instance.SetSkillForGuide(0.5f);
         else

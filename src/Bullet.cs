@@ -78,11 +78,15 @@ public class Bullet : MonoBehaviour
 
     void OnDestroy()
     {
-        // If this is destroyed before the hand animation ends, the hand is still sent out and its
-        // edge freed.
+        // If this is destroyed before the hand animation ends, the hand is still sent out; its edge
+        // is freed unless the out animation has already freed it.
         if (!m_spineOver)
         {
             OnSpineOver();
+            DirectionUsed(m_direction, false);
+        }
+        else if (m_state != State.S_End)
+        {
             DirectionUsed(m_direction, false);
         }
     }
@@ -198,6 +202,7 @@ public class Bullet : MonoBehaviour
                 new Vector2(0, Screen.height + 100)
             };
             m_flyEnd = ends[(int)m_direction];
+            m_hitBreakGrid = new Vector2Int(-1, -1);
             // May change m_flyEnd and m_hitBreakGrid; both are copied into the shot so later shots
             // do not change earlier ones.
             TestHitBarrier(grid);
@@ -478,7 +483,7 @@ public class Bullet : MonoBehaviour
     private bool CheckHitHero(Vector3 prePos, int index)
     {
         //碰撞检测
-        Vector3 checkCenterPos = new Vector3(prePos.x, (prePos.y + m_bullets[index].m_sprite.transform.position.y) / 2, prePos.z);
+        Vector3 checkCenterPos = new Vector3((prePos.x + m_bullets[index].m_sprite.transform.position.x) / 2, (prePos.y + m_bullets[index].m_sprite.transform.position.y) / 2, prePos.z);
         // Half a cell on each side, widened along the travel axis by half the frame's movement.
         Vector2 volumen = new Vector2(Scene.GridWidth / 2, Scene.GridHeight / 2);
         if (m_direction == Direction.LEFT || m_direction == Direction.RIGHT)

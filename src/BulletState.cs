@@ -185,10 +185,9 @@ public class BulletState : MonoBehaviour
         if (m_fixTime == 0)
         {
             Vector2Int grid = Scene.GetGridPos(transform.position);
-            // The upper bound is ColCount and RowCount, so the grid can still be one past the last
-            // index.
-            grid.x = Mathf.Clamp(grid.x, 0, Scene.ColCount);
-            grid.y = Mathf.Clamp(grid.y, 0, Scene.RowCount);
+            // A bullet on the right or top edge stands on the last cell, not one past it.
+            grid.x = Mathf.Clamp(grid.x, 0, Scene.ColCount - 1);
+            grid.y = Mathf.Clamp(grid.y, 0, Scene.RowCount - 1);
             // Asks the controller for a cell that no other settled bullet holds.
             m_standGrid = BulletStateController.Instance.FixTargetGrid(this, grid);
             m_fixFromPos = transform.position;

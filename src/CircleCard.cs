@@ -139,6 +139,7 @@ public class CircleCard : MonoBehaviour
         // numCornerVertices rounds the line's corners; the line draws only as many points as its
         // positionCount holds.
         m_bezierLine.numCornerVertices = m_bezierPath.Count;
+        m_bezierLine.positionCount = m_bezierPath.Count;
         m_bezierLine.SetPositions(m_bezierPath.ToArray());
     }
 

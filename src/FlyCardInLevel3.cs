@@ -78,7 +78,10 @@ public class FlyCardInLevel3 : FlyCardBase
     /// </summary>
     private void OnDestroy()
     {
-        UsedGrid(false);
+        if (m_state < STATE.S_Move)
+        {
+            UsedGrid(false);
+        }
     }
 
     private void Update()

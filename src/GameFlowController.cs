@@ -244,6 +244,11 @@ public class GameFlowController : MonoBehaviour
     {
         m_rebornChance = false;
         Hero.Instance.Reborn(1);
+        if (m_bgmStop)
+        {
+            m_bgmStop = false;
+            SoundInstance.Instance.PlayBGM();
+        }
         SetGameState(GAMESTATE.S_HeroReborn);
     }
 

@@ -371,7 +371,7 @@ public class Ghost : MonoBehaviour
             {
                 if (angle > 270)
                 {
-                    angle = angle - 270;
+                    angle = 360 - angle;
                 }
                 else
                 {
@@ -393,7 +393,7 @@ public class Ghost : MonoBehaviour
             {
                 if (angle > 90)
                 {
-                    angle = 180 + (angle - 90);
+                    angle = 360 - angle;
                 }
                 else
                 {
@@ -408,7 +408,7 @@ public class Ghost : MonoBehaviour
                 }
                 else
                 {
-                    angle = 180 + (angle - 270);
+                    angle = 180 + (360 - angle);
                 }
             }
         }

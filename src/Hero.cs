@@ -170,8 +170,8 @@ public class Hero : MonoBehaviour
         // Speed is seconds per cell; for example m_speed 4 gives 0.25 s per step. A config speed
         // of 0 gives infinity with float config, or throws with int config.
         m_walker.Speed = 1 / m_cfg.m_speed;
-        // This subscribes again on every StartGame, so the callback can fire more than once per
-        // state change after a replay.
+        // Removed first, so a replay's StartGame subscribes the callback only once.
+        m_walker.StateChange -= StateChangeCallback;
         m_walker.StateChange += StateChangeCallback;
         m_walker.SetState(PlayerState.S_Idle);
         m_walker.SetGridPos(new Vector2Int(2, 2));

@@ -37,7 +37,7 @@ public class MenuUI : MonoBehaviour
 
         }
 
-        OnChangeControlMode();
+        FreshControlBtn();
 
     }
 

@@ -296,7 +296,7 @@ public class RayAni : RayAniBase
         {
             float minX = m_direct == Direction.LEFT ? -100:m_stonePos.x;
             float maxX = m_direct == Direction.LEFT ? m_stonePos.x : 100;
-            if (Mathf.Abs(Hero.Instance.transform.position.y - m_effectObj.transform.position.y) < Scene.GridWidth* 0.45f)
+            if (Mathf.Abs(Hero.Instance.transform.position.y - m_effectObj.transform.position.y) < Scene.GridHeight* 0.45f)
             {
                 if (!barrier)
                 {

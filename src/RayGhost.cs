@@ -152,6 +152,7 @@ public class RayGhost : MonoBehaviour
                 scale = gridDis / Scene.RowCount;
             }
         }
+        Scale(scale);
         //check hit hero
         CheckHitHero(headPos, stonePos);
     }

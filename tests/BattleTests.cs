@@ -314,6 +314,7 @@ public class BattleTests : GameTestBase
 	{
 		Enter(1, 1);
 		int money = Data.GetMoney();
+		WalkTo(new Vector2Int(4, 2));
 		Hero.DeltaHP(-Hero.m_life, SkillType.ST_Normal);
 		Run("wait 2");
 		var screen = Screen();
@@ -325,6 +326,7 @@ public class BattleTests : GameTestBase
 		Assert.True(Flow.IsGaming());
 		Assert.Equal(3, Data.GetAction());
 		Assert.Equal(PlayerState.S_Idle, Hero.m_walker.GetState());
+		Assert.Equal(new Vector2Int(2, 2), HeroWalk.CurGridPos);   // the hero starts again on its cell
 		Data.DeltaAction(-3);
 		Hero.DeltaHP(-Hero.m_life, SkillType.ST_Normal);
 		Run("wait 2\nclick GameEnd.OnClickAgain");
@@ -407,7 +409,7 @@ public class BattleTests : GameTestBase
 		Assert.Empty(Grids.m_rewards);
 	}
 
-	[Fact] // JOBS 6: the tutorial from the map's guide button, step by step to its end, then a 3-star clear
+	[Fact] // JOBS 6: the tutorial from the map's guide button, step by step to its end (where a later skill shows no step), then a 3-star clear
 	public void TutorialStepsThroughToTheEnd()
 	{
 		Run("click LoginUI.OnClickLogin\nclick GuideLevel/UIClickTriger.OnClick\nwait 3");
@@ -420,6 +422,7 @@ public class BattleTests : GameTestBase
 			{
 				tips.Add(Screen().Split('\n').First(l => l.Contains("NewbieGuideUI/Content/Tip")));
 				Run("click NewbieGuideUI.OnClick");
+				if (tips.Count == 7) Boss.Instance.SetSkillForGuide(0.5f);   // the boss casts again after the guide's end: no step comes back
 			}
 			else if (cards.childCount > 0 && cards.GetChild(0) != dodged)
 			{
@@ -451,6 +454,7 @@ public class BattleMenuTests : GameTestBase
 		Assert.Equal(new[] { "level_3", "level_4", "level_5" },
 			screen.Split('\n').Where(l => l.Contains("MenuUI/Levels/") && l.Contains("/Text:")).Select(l => l.Split('"')[1]));
 		bool joystick = PlayerData.Instance().GetJoyStickModel();
+		Assert.False(joystick);   // a fresh save's d-pad, kept as it is by the menu's start
 		Assert.Contains(joystick ? "image mode_dpad" : "image mode_joystick", Run("click MenuUI.OnChangeControlMode\nscreen"));
 		Run("click MenuUI.OnClickStart 4\nwait 0.5");
 		Assert.True(GameFlowController.Instance.IsGaming());

@@ -84,10 +84,33 @@ public class BossSkillTests : GameTestBase
 	public void Level2CardsSlideAcrossTheirRow() => Lane<FlyCardConfig, FlyCardInLevel2>(2, c => c.m_bornPoses = G(-1, 3), 8);
 
 	[Fact]
-	public void CircleCardsFlyAcrossTheirRowAndBack() => Lane<CircleCardConfig, CircleCard>(2, c => c.m_bornPoses = G(-1, 3), 6);
+	public void CircleCardsFlyAcrossTheirRowAndBack()
+	{
+		Lane<CircleCardConfig, CircleCard>(2, c => c.m_bornPoses = G(-1, 3), 6);
+		Cast<CircleCardConfig>(c => c.m_bornPoses = G(-1, 3));
+		var card = EngineHost.AllObjects().Select(g => g.GetComponent<CircleCard>()).Single(c => c != null);
+		Assert.True(card.m_bezierLine.positionCount >= 15);   // the line draws the whole curve
+	}
 
 	[Fact]
 	public void Level3CardsShootAcrossTheirRow() => Lane<FlyCardConfig, FlyCardInLevel3>(3, c => c.m_bornPoses = G(-1, 3), 5);
+
+	// A card frees its spawn cell when it starts to move; its end then leaves the cell to the card waiting there now.
+	[Fact]
+	public void Level3CardsTakeAFreeSpawnCell()
+	{
+		Battle(3, 0, 3);
+		Action<FlyCardConfig> left = c => c.m_bornPoses = G(-1, 3);
+		Cast(left);
+		Wait(1.8f);
+		Cast(left);
+		for (int i = 0; i < 60 && Live<FlyCardInLevel3>() > 1; i++) EngineHost.RunFrame();
+		var waiting = EngineHost.AllObjects().Single(g => g.GetComponent<FlyCardInLevel3>() != null);
+		Cast(left);
+		Wait(0.7f);
+		var last = EngineHost.AllObjects().Single(g => g.GetComponent<FlyCardInLevel3>() != null && g != waiting);
+		Assert.NotEqual(new Vector2Int(-1, 3), Scene.GetGridPos(last.transform.position));
+	}
 
 	[Fact]
 	public void Level4RaysBurnTheirRow() => Lane<RayConfig, RayAniInLevel4>(4, c =>
@@ -193,6 +216,15 @@ public class BossSkillTests : GameTestBase
 		Assert.Equal(1, Hurt);
 		Assert.Empty(SkillTool.GetAllCanBreakGrid());
 		Assert.Equal(0, Live<Bullet>());
+
+		// a volley: the first shot breaks the block, the next (dodged) flies on to its end and breaks nothing more
+		Wall(1, 5);
+		Cast<BulletConfig>(c => { shot(Direction.LEFT)(c); c.m_shootCount = 2; c.m_shootGap = 1; });
+		for (int i = 0; i < 300 && SkillTool.GetAllCanBreakGrid().Count > 0; i++) EngineHost.RunFrame();
+		int blasts = Live<ShortEffectObject>();
+		Hero.Instance.Reborn(3);
+		Wait(3);
+		Assert.Equal(blasts, Live<ShortEffectObject>());
 	}
 
 	[Fact]
@@ -265,6 +297,40 @@ public class BossSkillTests : GameTestBase
 		Wait(4);
 		Assert.Equal(2, Hurt);
 		Assert.Equal(0, Live<Ghost>());
+	}
+
+	// Off a side a ghost bounces as off a mirror: the speed along the side stays, the one across it turns (corners aside).
+	[Fact]
+	public void GhostsBounceOffTheSidesAsOffAMirror()
+	{
+		Battle(4, 3, 7);
+		Hero.HEROBUG = true;
+		UnityEngine.Random.InitState(3);
+		Cast<GhostConfig>(c => { c.m_life = 30; c.m_ray = false; });
+		var ghost = EngineHost.AllObjects().Single(g => g.GetComponent<Ghost>() != null).transform;
+		var steps = new List<Vector3>();
+		var at = new List<Vector3>();
+		for (int i = 0; i < 900; i++)
+		{
+			Vector3 from = ghost.position;
+			EngineHost.RunFrame();
+			steps.Add(new Vector3(ghost.position.x - from.x, ghost.position.y - from.y).normalized);
+			at.Add(ghost.position);
+		}
+		var corners = new[] { new Vector2Int(0, 0), new Vector2Int(7, 0), new Vector2Int(0, 7), new Vector2Int(7, 7) }
+			.Select(g => Scene.GetGridCenterPos(g, ghost.position.z)).ToArray();
+		int bounces = 0;
+		for (int i = 2; i + 2 < steps.Count; i++)
+		{
+			// a frame with a bounce in it, between straight frames in and out
+			Vector3 a = steps[i - 1], b = steps[i + 1];
+			if ((a - b).magnitude < 0.03f || (steps[i - 2] - a).magnitude > 0.01f || (b - steps[i + 2]).magnitude > 0.01f
+				|| corners.Any(c => (c - at[i]).magnitude < 0.5f))
+				continue;
+			Assert.InRange(Mathf.Abs(Mathf.Abs(a.x) - Mathf.Abs(b.x)) + Mathf.Abs(Mathf.Abs(a.y) - Mathf.Abs(b.y)), 0, 0.05f);
+			bounces++;
+		}
+		Assert.True(bounces >= 5);
 	}
 
 	[Fact]

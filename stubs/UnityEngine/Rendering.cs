@@ -24,9 +24,10 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public int numCornerVertices;
-        Vector3[] m_positions = new Vector3[0];
+        Vector3[] m_positions = new Vector3[2];
 
-        public int positionCount => m_positions.Length;
-        public void SetPositions(Vector3[] positions) { m_positions = (Vector3[])positions.Clone(); }
+        public int positionCount { get => m_positions.Length; set => System.Array.Resize(ref m_positions, value); }
+        // Sets as many points as positionCount holds.
+        public void SetPositions(Vector3[] positions) { System.Array.Copy(positions, m_positions, System.Math.Min(positions.Length, m_positions.Length)); }
     }
 }
