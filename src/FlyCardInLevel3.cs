@@ -74,7 +74,8 @@ public class FlyCardInLevel3 : FlyCardBase
     }
 
     /// <summary>
-    /// Frees the spawn cell even if the card is destroyed before leaving S_Delay.
+    /// Frees the spawn cell when the card is destroyed before leaving S_Delay; a moving card has
+    /// freed it already, and it may now be another card's.
     /// </summary>
     private void OnDestroy()
     {
