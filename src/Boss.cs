@@ -127,7 +127,7 @@ public class Boss : MonoBehaviour
         if (m_nextSkillGroupTime == float.MaxValue && !AttackBulletManager.Instance().ForbidReleaseSkill())
         {
             //do skill
-            bool allSkillInvalid = false;
+            bool anySkillValid = false;
             float maxGapTime = 0;
             for (int ii=0; ii<m_skillConfigs[m_curSkillGroup].Length; ii++)
             {
@@ -150,11 +150,9 @@ public class Boss : MonoBehaviour
                 else
                     m_groupSkillsTime[ii] -= deltaTime;
 
-                // Despite the name, this is true while at least one skill can still fire. The
-                // group only ends when none can.
-                allSkillInvalid |= validBefore;
+                anySkillValid |= validBefore;
             }
-            if (!allSkillInvalid)
+            if (!anySkillValid)
             {
                 float nextGroupTime = m_skillGroups[m_curSkillGroup].m_nextSkillGroupTime;
                 // Wraps around to the first group after the last one.
