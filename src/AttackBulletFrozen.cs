@@ -21,7 +21,7 @@ public class AttackBulletFrozen : AttackBulletBase
             m_frozenFactor = m_cfg.m_params[0];
         }
 
-        CreatePoisonEffect();
+        CreateFrozenEffect();
     }
 
     public override void Clear()
@@ -62,7 +62,7 @@ public class AttackBulletFrozen : AttackBulletBase
         return m_frozenFactor;
     }
 
-    void CreatePoisonEffect()
+    void CreateFrozenEffect()
     {
         GameObject prefab = Resources.Load<GameObject>("AttackBullet/hb_debuff");
         m_effect = GameObject.Instantiate<GameObject>(prefab);
