@@ -249,20 +249,20 @@ public class AttackGridsController : MonoBehaviour
         {
             if (m_rewards[i].gameObject.activeSelf && heroGrid == m_rewards[i].m_gridPos)
             {
-                bool attackAttackBoss = false;
+                bool attackBoss = false;
                 if (m_count == 1)
                 {
-                    attackAttackBoss = true;
+                    attackBoss = true;
                 }
                 else
                 {
                     int otherIndex = i == 0 ? 1 : 0;
                     if (m_rewards[otherIndex].m_gridPos == BoxController.CurGridPos)
                     {
-                        attackAttackBoss = true;
+                        attackBoss = true;
                     }
                 }
-                if (attackAttackBoss)
+                if (attackBoss)
                 {
                     FlyToAttackBoss();
                 }
