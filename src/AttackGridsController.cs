@@ -196,10 +196,10 @@ public class AttackGridsController : MonoBehaviour
             allGrid.Remove(reward.m_gridPos);
         }
 
-        List<Vector2Int> skillRewards = SkillTool.GetSkillValidGrid();
-        foreach (Vector2Int reward in skillRewards)
+        List<Vector2Int> skillGrids = SkillTool.GetSkillValidGrid();
+        foreach (Vector2Int skillGrid in skillGrids)
         {
-            allGrid.Remove(reward);
+            allGrid.Remove(skillGrid);
         }
 
         allGrid.Remove(HeroWalk.CurGridPos);
