@@ -123,14 +123,11 @@ public class FirewallController : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The loop variable holds firewalls despite its name.
-    /// </summary>
     public void Clear()
     {
-        foreach (var card in m_firwalls)
+        foreach (var firewall in m_firwalls)
         {
-            GameObject.Destroy(card.gameObject);
+            GameObject.Destroy(firewall.gameObject);
         }
         m_firwalls.Clear();
     }
