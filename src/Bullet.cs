@@ -206,7 +206,7 @@ public class Bullet : MonoBehaviour
             // May change m_flyEnd and m_hitBreakGrid; both are copied into the shot so later shots
             // do not change earlier ones.
             TestHitBarrier(grid);
-            GameObject newBullet = (GameObject)Instantiate(m_bulletObj, transform);
+            GameObject newBullet = Instantiate(m_bulletObj, transform);
             newBullet.SetActive(true);
             newBullet.transform.position = newHandPos;
             m_bullets.Add(new BulletInfo(newBullet, m_hitBreakGrid, m_flyEnd));

@@ -52,7 +52,7 @@ public class BulletController : MonoBehaviour
 
     private void CreateBullet(BulletConfig config)
     {
-        GameObject obj = (GameObject)Instantiate(m_bulletPrefab, transform);
+        GameObject obj = Instantiate(m_bulletPrefab, transform);
         obj.SetActive(true);
         Bullet bullet = obj.GetComponent<Bullet>();
         bullet.Init(config);

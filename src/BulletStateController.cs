@@ -44,7 +44,7 @@ public class BulletStateController : MonoBehaviour
 
     private void CreateBullet(BulletStateConfig config)
     {
-        GameObject obj = (GameObject)Instantiate(m_bombParticlePrefab, transform);
+        GameObject obj = Instantiate(m_bombParticlePrefab, transform);
         obj.SetActive(true);
         BulletState bullet = obj.GetComponent<BulletState>();
         bullet.Init(config);
