@@ -192,9 +192,9 @@ public class BulletState : MonoBehaviour
             m_standGrid = BulletStateController.Instance.FixTargetGrid(this, grid);
             m_fixFromPos = transform.position;
             m_fixToPos = Scene.GetGridCenterPos(m_standGrid, Scene.BulletRandLayer);
-            float time = (m_fixToPos - m_fixFromPos).magnitude;
+            float dis = (m_fixToPos - m_fixFromPos).magnitude;
             // Snap duration uses the move speed, e.g. 1.5 units at speed 3 takes 0.5 seconds.
-            m_fixTime = time / m_movespeed;
+            m_fixTime = dis / m_movespeed;
         }
         if (m_elapsed >= m_fixTime)
         {
