@@ -68,14 +68,14 @@ public class BulletStateController : MonoBehaviour
     /// </summary>
     public Vector2Int FixTargetGrid(BulletState bullet, Vector2Int grid)
     {
-        HashSet<Vector2Int> hs = new HashSet<Vector2Int>();
+        HashSet<Vector2Int> standGrids = new HashSet<Vector2Int>();
         Vector2Int invalidGrid = new Vector2Int(-1, -1);
         foreach(BulletState blt in m_bullets)
         {
             if (blt == bullet) continue;
             if (blt.StandGrid != invalidGrid)
             {
-                hs.Add(blt.StandGrid);
+                standGrids.Add(blt.StandGrid);
             }
         }
         Vector2Int target = grid;
@@ -93,7 +93,7 @@ public class BulletStateController : MonoBehaviour
         int dirCount = 0;
         // Each step moves from the last accepted cell, not the original one, so the search drifts
         // along a path rather than making a ring around grid.
-        while (hs.Contains(target))
+        while (standGrids.Contains(target))
         {
             Vector2Int testGrid = target + dirs[dirCount];
             // Off-grid steps are skipped but still use up one of the eight tries.
