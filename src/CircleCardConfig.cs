@@ -27,51 +27,51 @@ public class CircleCardConfig : SkillBaseConfig
     public Vector2Int GetBornGrid()
     {
 
-        int row = m_bornPoses[m_curDoSkill].x;
-        int col = m_bornPoses[m_curDoSkill].y;
-        if (row == 100 && col == 100)
+        int x = m_bornPoses[m_curDoSkill].x;
+        int y = m_bornPoses[m_curDoSkill].y;
+        if (x == 100 && y == 100)
         {
             int n = Random.Range(0, 4);
             if (n == 0)
             {
-                row = -1;
+                x = -1;
             }
             else if (n == 1)
             {
-                row= Scene.ColCount;
+                x= Scene.ColCount;
             }
             else if (n == 2)
             {
-                col = -1;
+                y = -1;
             }
             else 
             {
-                col = Scene.RowCount;
+                y = Scene.RowCount;
             }
         }
 
-        // Only one axis is filled in. If row is still 100 here, col is left as it is.
-        if (row == 100)
+        // Only one axis is filled in. If x is still 100 here, y is left as it is.
+        if (x == 100)
         {
-            row = Random.Range(0, Scene.ColCount);
-        }else if (col == 100)
+            x = Random.Range(0, Scene.ColCount);
+        }else if (y == 100)
         {
-            col = Random.Range(0, Scene.RowCount);
+            y = Random.Range(0, Scene.RowCount);
         }
-        if (row <= -1)
+        if (x <= -1)
         {
             m_curDirection = Direction.RIGHT;
         }
-        else if (row >= Scene.ColCount)
+        else if (x >= Scene.ColCount)
         {
 
             m_curDirection = Direction.LEFT;
         }
-        else if (col <= -1)
+        else if (y <= -1)
         {
             m_curDirection = Direction.DOWN;
         }
-        else if (col >= Scene.RowCount)
+        else if (y >= Scene.RowCount)
         {
             m_curDirection = Direction.UP;
         }
@@ -80,6 +80,6 @@ public class CircleCardConfig : SkillBaseConfig
             // Born positions inside the board default to LEFT.
             m_curDirection = Direction.LEFT;
         }
-        return  new Vector2Int(row, col);
+        return  new Vector2Int(x, y);
     }
 };
