@@ -117,8 +117,8 @@ public class CircleCard : MonoBehaviour
 
             // Born above the top row, the curve ends just off the board's side edge on that row
             // instead of at the born cell.
-            int tmppos = bornGrid.x < 4 ? -1 : Scene.ColCount;
-            end = Scene.GetGridCenterPos(new Vector2Int(tmppos, Scene.RowCount), Scene.CircleCardLayer);
+            int edgeX = bornGrid.x < 4 ? -1 : Scene.ColCount;
+            end = Scene.GetGridCenterPos(new Vector2Int(edgeX, Scene.RowCount), Scene.CircleCardLayer);
         }
 
         Vector3[] path = new Vector3[5] { start, first, second, third, end };
