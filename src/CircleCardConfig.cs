@@ -29,7 +29,7 @@ public class CircleCardConfig : SkillBaseConfig
 
         int x = m_bornPoses[m_curDoSkill].x;
         int y = m_bornPoses[m_curDoSkill].y;
-        if (x == 100 && y == 100)
+        if (x == RandPos && y == RandPos)
         {
             int n = Random.Range(0, 4);
             if (n == 0)
@@ -51,10 +51,10 @@ public class CircleCardConfig : SkillBaseConfig
         }
 
         // Only one axis is filled in. If x is still 100 here, y is left as it is.
-        if (x == 100)
+        if (x == RandPos)
         {
             x = Random.Range(0, Scene.ColCount);
-        }else if (y == 100)
+        }else if (y == RandPos)
         {
             y = Random.Range(0, Scene.RowCount);
         }

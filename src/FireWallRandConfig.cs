@@ -18,11 +18,11 @@ public class FireWallRandConfig : FireWallConfig
     {
         base.Reset();
         Vector2Int center = m_centerGrid;
-        if (center.x == 100)
+        if (center.x == RandPos)
         {
             center.x=Random.Range(0,Scene.ColCount);
         }
-        if (center.y == 100)
+        if (center.y == RandPos)
         {
             center.y=Random.Range(0,Scene.RowCount);
         }

@@ -30,7 +30,7 @@ public class FlyCardConfig : SkillBaseConfig
     {
         int x = m_bornPoses[m_curDoSkill].x;
         int y = m_bornPoses[m_curDoSkill].y;
-        if (x == 100 && y == 100)
+        if (x == RandPos && y == RandPos)
         {
             int ran = Random.Range(0, 4);
             if (ran == 0)
@@ -52,11 +52,11 @@ public class FlyCardConfig : SkillBaseConfig
         }
         // After the side pick, the other axis may still be 100. Example: ran 0 sets x to -1, and y
         // is then randomised here.
-        if (x == 100)
+        if (x == RandPos)
         {
             x = Random.Range(0, Scene.ColCount);
         }
-        else if (y == 100)
+        else if (y == RandPos)
         {
             y = Random.Range(0, Scene.RowCount);
         }
