@@ -307,8 +307,6 @@ public class Ghost : MonoBehaviour
         }
         if (angle < 0) angle += 360;
 
-        // Unused copy of the incoming angle.
-        int srcAngle = angle;
         int mutantRange = 45;
         int randRange = 22;
         bool tag = false;
