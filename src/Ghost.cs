@@ -309,7 +309,7 @@ public class Ghost : MonoBehaviour
 
         int mutantRange = 45;
         int randRange = 22;
-        bool tag = false;
+        bool hitCorner = false;
         // Hitting within 0.1 of a corner replaces the reflection with a fixed angle 22 degrees off
         // the corner's sides, so the ghost does not wedge into it. A 45 degree threshold picks
         // which side.
@@ -323,7 +323,7 @@ public class Ghost : MonoBehaviour
             {
                 angle = 180 - randRange;
             }
-            tag = true;
+            hitCorner = true;
         }
         if ((interPos - leftBottomPos).magnitude <= 0.1f)
         {
@@ -335,7 +335,7 @@ public class Ghost : MonoBehaviour
             {
                 angle = 90 - randRange;
             }
-            tag = true;
+            hitCorner = true;
         }
         if ((interPos - rightTopPos).magnitude <= 0.1f)
         {
@@ -347,7 +347,7 @@ public class Ghost : MonoBehaviour
             {
                 angle = 270 - randRange;
             }
-            tag = true;
+            hitCorner = true;
         }
         if ((interPos - rightBottomPos).magnitude <= 0.1f)
         {
@@ -359,11 +359,11 @@ public class Ghost : MonoBehaviour
             {
                 angle = 360 - randRange;
             }
-            tag = true;
+            hitCorner = true;
         }
 
         // Plain reflection off a side. E.g. hitting DOWN at 135 gives 90-(135-90)=45.
-        if(!tag)
+        if(!hitCorner)
         {
             if(edge == Direction.LEFT)
             {
