@@ -100,12 +100,12 @@ public class FlyCardInLevel2 : FlyCardBase
             // downward speed is speed + 4.9.
             transform.position += (m_vecDropSpeed + m_moveTime * GSPEED)
                 * Time.deltaTime;
-            Vector3 heroPos = Camera.main.WorldToScreenPoint(transform.position);
+            Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
             float boundary = 100;
             // Ends only once 100 pixels past any screen edge, so the card is fully out of view
             // first.
-            if (heroPos.x < -boundary || heroPos.x > Screen.width + boundary ||
-                heroPos.y < -boundary || heroPos.y > Screen.height + boundary)
+            if (screenPos.x < -boundary || screenPos.x > Screen.width + boundary ||
+                screenPos.y < -boundary || screenPos.y > Screen.height + boundary)
             {
                 EndLife();
             }

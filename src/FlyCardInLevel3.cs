@@ -154,10 +154,10 @@ public class FlyCardInLevel3 : FlyCardBase
                 m_vecSpeed = Vector3.zero;
             }
 
-            Vector3 heroPos = Camera.main.WorldToScreenPoint(transform.position);
+            Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
             float boundary = 100;
-            if (heroPos.x < -boundary || heroPos.x > Screen.width + boundary ||
-                heroPos.y < -boundary || heroPos.y > Screen.height + boundary)
+            if (screenPos.x < -boundary || screenPos.x > Screen.width + boundary ||
+                screenPos.y < -boundary || screenPos.y > Screen.height + boundary)
             {
                 m_vecSpeed = Vector3.zero;
             }

@@ -97,10 +97,10 @@ public class FlyCardInLevelNewbie : FlyCardBase
         transform.position += m_dir * m_speed * AttackBulletManager.Instance()
             .FrozenFlyObjFactor() * Time.deltaTime;
 
-        Vector3 heroPos = Camera.main.WorldToScreenPoint(transform.position);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
         float boundary = 100;
-        if (heroPos.x < -boundary || heroPos.x > Screen.width + boundary ||
-            heroPos.y < -boundary || heroPos.y > Screen.height + boundary)
+        if (screenPos.x < -boundary || screenPos.x > Screen.width + boundary ||
+            screenPos.y < -boundary || screenPos.y > Screen.height + boundary)
         {
             ChangeState(State.S_End);
         }
