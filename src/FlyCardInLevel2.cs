@@ -171,12 +171,12 @@ public class FlyCardInLevel2 : FlyCardBase
             new Vector2(0, -(Scene.RowCount + 1)), new Vector2(0, (Scene.RowCount + 1)),
         };
 
-        Vector2 movedir = (Vector2)bornpos + moveOffset[(int)m_direction];
+        Vector2 destGrid = (Vector2)bornpos + moveOffset[(int)m_direction];
 
         float speed = Scene.GridWidth * config.m_speed * AttackBulletManager.Instance()
             .FrozenFlyObjFactor();
 
-        Vector3 dest = Scene.GetGridWorldPos(movedir, Scene.CardLayer);
+        Vector3 dest = Scene.GetGridWorldPos(destGrid, Scene.CardLayer);
         // Duration from distance and speed keeps the slide speed constant regardless of start
         // cell.
         m_moveTotalTime = (dest - transform.position).magnitude / speed;
