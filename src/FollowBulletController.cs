@@ -64,9 +64,9 @@ public class FollowBulletController : MonoBehaviour
     /// </summary>
     public void Clear()
     {
-        foreach (var row in m_bullets)
+        foreach (var bullet in m_bullets)
         {
-            Destroy(row.gameObject);
+            Destroy(bullet.gameObject);
         }
         m_bullets.Clear();
     }
