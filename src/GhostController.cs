@@ -38,11 +38,11 @@ public class GhostController : MonoBehaviour
     {
         if (skillConfig.m_skillType == SkillType.ST_Ghost)
         {
-            CreateFollowBullet((GhostConfig)skillConfig);
+            CreateGhost((GhostConfig)skillConfig);
         }
     }
 
-    public void CreateFollowBullet(GhostConfig config)
+    public void CreateGhost(GhostConfig config)
     {
         var newObject = Object.Instantiate(config.m_prefab, transform);
         newObject.SetActive(true);
