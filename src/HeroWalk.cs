@@ -173,7 +173,7 @@ public class HeroWalk : MonoBehaviour
                 if (m_time >= m_speed)
                 {
                     // Depth drops slightly per row, so higher rows draw behind lower ones.
-                    next.z = Scene.HeroLayer + (float)m_nextGrid.y * -0.01f;
+                    next.z = Scene.HeroLayer + m_nextGrid.y * -0.01f;
                     transform.position = next;
                     // The static position changes only when the step finishes, not while the hero
                     // is between cells.
