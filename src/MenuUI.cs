@@ -19,7 +19,7 @@ public class MenuUI : MonoBehaviour
         // e.g. level 3 at -160, level 4 at -300.
         for (int i = 3; i <= maxLevel; i++)
         {
-            GameObject go = Object.Instantiate(m_button, m_levelObj.transform) as GameObject;
+            GameObject go = Object.Instantiate(m_button, m_levelObj.transform);
             go.GetComponentInChildren<Text>().text = "level_" + i;
             RectTransform rect = go.GetComponent<RectTransform>();
 
