@@ -12,7 +12,7 @@ public class MenuUI : MonoBehaviour
     void Start()
     {
         int maxLevel = GameFlowController.Instance.m_maxBossLevel;
-        float init = -160;
+        float posY = -160;
         // Buttons are created from level 3 up to m_maxBossLevel and stacked 140 apart from -160,
         // e.g. level 3 at -160, level 4 at -300.
         for (int i = 3; i <= maxLevel; i++)
@@ -21,8 +21,8 @@ public class MenuUI : MonoBehaviour
             go.GetComponentInChildren<Text>().text = "level_" + i;
             RectTransform rect = go.GetComponent<RectTransform>();
 
-            rect.anchoredPosition = new Vector2(0, init);
-            init -= 140f;
+            rect.anchoredPosition = new Vector2(0, posY);
+            posY -= 140f;
             go.SetActive(true);
 
             go.name = "level_" + i;
