@@ -210,7 +210,7 @@ public class HeroSKillIron : HeroSkillBase
         base.Init(cfg);
         m_trigerTime = m_cfg.m_params[0];
         // The shield object is created in Init, so Hero.Instance must already exist.
-        CreatePoisonEffect();
+        CreateShieldEffect();
     }
 
     public override void Reset()
@@ -273,7 +273,7 @@ public class HeroSKillIron : HeroSkillBase
         return false;
     }
 
-    void CreatePoisonEffect()
+    void CreateShieldEffect()
     {
         var prefab = Resources.Load<GameObject>("HeroSkill/hudun");
         m_effect = MonoBehaviour.Instantiate(prefab, Hero.Instance.transform);
