@@ -44,9 +44,9 @@ public class HookController : MonoBehaviour
 
     private void CreateHook(HookConfig config)
     {
-        var newParticle = Object.Instantiate(m_hookPrefab, transform);
-        newParticle.SetActive(true);
-        var comp = newParticle.GetComponent<Hook>();
+        var newHook = Object.Instantiate(m_hookPrefab, transform);
+        newHook.SetActive(true);
+        var comp = newHook.GetComponent<Hook>();
         {
             comp.Init(config);
             m_hooks.Add(comp);
