@@ -42,11 +42,11 @@ public class RabbitBombController : MonoBehaviour
 
     void CreateRabbitBomb(RabbitBombConfig config)
     {
-        GameObject rayobj = GameObject.Instantiate(config.m_prefab, this.transform);
-        rayobj.SetActive(true);
-        RabbitBomb ray = rayobj.GetComponent<RabbitBomb>();
-        ray.Init(config);
-        m_rabbitBombs.Add(ray);
+        GameObject bombObj = GameObject.Instantiate(config.m_prefab, this.transform);
+        bombObj.SetActive(true);
+        RabbitBomb bomb = bombObj.GetComponent<RabbitBomb>();
+        bomb.Init(config);
+        m_rabbitBombs.Add(bomb);
 
     }
 
@@ -61,10 +61,10 @@ public class RabbitBombController : MonoBehaviour
 
     public void Clear()
     {
-        foreach (RabbitBomb ray in m_rabbitBombs)
+        foreach (RabbitBomb bomb in m_rabbitBombs)
         {
             // Destroying every bomb here, so any bomb still running never reaches OnRabbitBombEnd.
-            GameObject.Destroy(ray.gameObject);
+            GameObject.Destroy(bomb.gameObject);
         }
         m_rabbitBombs.Clear();
     }
