@@ -122,10 +122,10 @@ public class NewbieGuideUI : MonoBehaviour {
 
 	void InitGuideJoystick() {
 		// Same as the boss HP step but for the "GuideMask" rectangle.
-		var bossHP = GameObject.Find("UIRoot/BattleUI/GuideMask");
-		var bossHPRect = bossHP.GetComponent<RectTransform>();
-		var pLeft = bossHP.transform.TransformPoint(bossHPRect.rect.x, bossHPRect.rect.y, 0);
-		var pRight = bossHP.transform.TransformPoint(bossHPRect.rect.xMax, bossHPRect.rect.yMax, 0);
+		var guideMask = GameObject.Find("UIRoot/BattleUI/GuideMask");
+		var guideMaskRect = guideMask.GetComponent<RectTransform>();
+		var pLeft = guideMask.transform.TransformPoint(guideMaskRect.rect.x, guideMaskRect.rect.y, 0);
+		var pRight = guideMask.transform.TransformPoint(guideMaskRect.rect.xMax, guideMaskRect.rect.yMax, 0);
 		pLeft = m_maskTrans[0].transform.InverseTransformPoint(pLeft);
 		pRight = m_maskTrans[0].transform.InverseTransformPoint(pRight);
 		InitMask(pLeft, pRight);
@@ -149,10 +149,10 @@ public class NewbieGuideUI : MonoBehaviour {
 	}
 
 	void InitGuideHeroHP() {
-		var bossHP = GameObject.Find("UIRoot/BattleUI/HerroHPSlider");
-		var bossHPRect = bossHP.GetComponent<RectTransform>();
-		var pLeft = bossHP.transform.TransformPoint(bossHPRect.rect.x, bossHPRect.rect.y, 0);
-		var pRight = bossHP.transform.TransformPoint(bossHPRect.rect.xMax, bossHPRect.rect.yMax, 0);
+		var heroHP = GameObject.Find("UIRoot/BattleUI/HerroHPSlider");
+		var heroHPRect = heroHP.GetComponent<RectTransform>();
+		var pLeft = heroHP.transform.TransformPoint(heroHPRect.rect.x, heroHPRect.rect.y, 0);
+		var pRight = heroHP.transform.TransformPoint(heroHPRect.rect.xMax, heroHPRect.rect.yMax, 0);
 		pLeft = m_maskTrans[0].transform.InverseTransformPoint(pLeft);
 		pRight = m_maskTrans[0].transform.InverseTransformPoint(pRight);
 		InitMask(pLeft, pRight);
