@@ -255,7 +255,7 @@ public class RabbitBomb : MonoBehaviour
         dir[3] = Vector3.down * len;
 
         // Stays true only if every creature has arrived this frame.
-        bool process = true;
+        bool allArrived = true;
         for (int i = 0; i <= 3; i++)
         {
             if (m_rabbitOver[i] == true)
@@ -274,7 +274,7 @@ public class RabbitBomb : MonoBehaviour
             }
             else
             {
-                process = false;
+                allArrived = false;
                 m_rabbit[i].transform.position = m_rabbit[i].transform.position + dir[i];
 
                 if (SkillTool.CheckSkillHitHero(m_rabbit[i].transform.position, m_rabbitVolume, m_skillCfg.m_skillType))
@@ -284,7 +284,7 @@ public class RabbitBomb : MonoBehaviour
             }
         }
 
-        if (process)
+        if (allArrived)
         {
             ChangeState(STATE.S_End);
         }
