@@ -372,8 +372,7 @@ public class RabbitBomb : MonoBehaviour
             pos += dir[(int)direction];
             if (barrierGrids.Contains(pos))
             {
-                Vector3 hitPos = Scene.GetGridCenterPos(pos, Scene.CardLayer);
-                return hitPos;
+                return Scene.GetGridCenterPos(pos, Scene.CardLayer);
             }
         } while (pos.x >= 0 && pos.x <= Scene.ColCount && pos.y >= 0 && pos.y <= Scene.RowCount);
         return Vector3.zero;
