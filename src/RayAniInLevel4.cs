@@ -240,8 +240,8 @@ public class RayAniInLevel4 : RayAniBase
 
         //设置头部动画
         GameObject prefab = m_headSpinePrefabs[(int)m_direct];
-        GameObject gameObject = Instantiate(prefab, transform);
-        m_rayHeadController=gameObject.GetComponent<RayHeadController>();
+        GameObject headObj = Instantiate(prefab, transform);
+        m_rayHeadController=headObj.GetComponent<RayHeadController>();
         if (m_rayHeadController == null)
         {
             Debug.LogError("commpent err!");
