@@ -189,8 +189,8 @@ public class RayAniInLevel4 : RayAniBase
 
         // A value of 100 asks RayController for a random row or column that no ray in the same
         // direction is using.
-        int n=config.GetBornGrid();
-        m_posIndex = RayController.Instance.GetRowOrColumn(n, m_direct);
+        int bornGrid=config.GetBornGrid();
+        m_posIndex = RayController.Instance.GetRowOrColumn(bornGrid, m_direct);
 
         int offset = config.m_offset;
         if (config.m_offsetRandom)
