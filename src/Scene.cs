@@ -54,11 +54,11 @@ public class Scene : MonoBehaviour
     {
         // Needs scene objects with these exact names. GameObject.Find returns null otherwise, and
         // .transform then throws.
-        Transform trans1 = GameObject.Find("LeftTopGrid").transform;
-        Transform trans2 = GameObject.Find("RightBottomGrid").transform;
-        LeftTopPos = trans1.position;
-        GridWidth = Mathf.Abs((trans2.position.x - trans1.position.x) / (ColCount - 1));
-        GridHeight = Mathf.Abs((trans2.position.y - trans1.position.y) / (RowCount - 1));
+        Transform leftTopGrid = GameObject.Find("LeftTopGrid").transform;
+        Transform rightBottomGrid = GameObject.Find("RightBottomGrid").transform;
+        LeftTopPos = leftTopGrid.position;
+        GridWidth = Mathf.Abs((rightBottomGrid.position.x - leftTopGrid.position.x) / (ColCount - 1));
+        GridHeight = Mathf.Abs((rightBottomGrid.position.y - leftTopGrid.position.y) / (RowCount - 1));
 
         Vector3 leftTopCenter = GetGridCenterPos(new Vector2Int(0, 0), 0);
         // Uses ColCount and RowCount, one past the last cell, so after the half-width offset the
