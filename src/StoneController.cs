@@ -64,9 +64,9 @@ public class StoneController : MonoBehaviour
 
     public void Clear()
     {
-        foreach (var i in m_stones)
+        foreach (var stone in m_stones)
         {
-            GameObject.Destroy(i.gameObject);
+            GameObject.Destroy(stone.gameObject);
         }
         m_stones.Clear();
     }
@@ -77,17 +77,17 @@ public class StoneController : MonoBehaviour
     public void RemoveStone(Vector2Int gridPos)
     {
         List<Stone> temp = new List<Stone>();
-        foreach (var ball in m_stones)
+        foreach (var stone in m_stones)
         {
-            if (ball.m_targetPos == gridPos)
+            if (stone.m_targetPos == gridPos)
             {
-                temp.Add(ball);
+                temp.Add(stone);
             }
         }
-        foreach (var ball in temp)
+        foreach (var stone in temp)
         {
-            GameObject.Destroy(ball.gameObject);
-            m_stones.Remove(ball);
+            GameObject.Destroy(stone.gameObject);
+            m_stones.Remove(stone);
         }
     }
 };
