@@ -64,9 +64,9 @@ public class StoneWallController : MonoBehaviour
     public List<Vector2Int> GetAllStonewallGrids()
     {
         List<Vector2Int> list = new List<Vector2Int>();
-        foreach (var i in m_stonewalls)
+        foreach (var wall in m_stonewalls)
         {
-            list.Add(i.m_gridPos);
+            list.Add(wall.m_gridPos);
         }
         return list;
     }
@@ -114,9 +114,9 @@ public class StoneWallController : MonoBehaviour
     /// </summary>
     bool CheckGridValid(Vector2Int pos)
     {
-        foreach (var i in m_stonewalls)
+        foreach (var wall in m_stonewalls)
         {
-            if (i.m_gridPos == pos)
+            if (wall.m_gridPos == pos)
             {
                 return false;
             }
@@ -153,9 +153,9 @@ public class StoneWallController : MonoBehaviour
     /// </summary>
     public void Clear()
     {
-        foreach(var i in m_stonewalls)
+        foreach(var wall in m_stonewalls)
         {
-            GameObject.Destroy(i.gameObject);
+            GameObject.Destroy(wall.gameObject);
         }
         m_stonewalls.Clear();
     }
