@@ -104,9 +104,9 @@ public class RayController : MonoBehaviour
     /// </summary>
     public void Clear()
     {
-        foreach (var i in m_rays)
+        foreach (var ray in m_rays)
         {
-            GameObject.Destroy(i.gameObject);
+            GameObject.Destroy(ray.gameObject);
         }
         m_rays.Clear();
     }
