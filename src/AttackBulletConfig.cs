@@ -49,11 +49,11 @@ public class AttackBulletConfigs
     /// <summary>
     /// 按ID索引的配置
     /// </summary>
-    Dictionary<int, AttackBulletConfig> m_attackGridConfigs = new Dictionary<int, AttackBulletConfig>();
+    Dictionary<int, AttackBulletConfig> m_attackBulletConfigs = new Dictionary<int, AttackBulletConfig>();
     /// <summary>
     /// 按类型分本
     /// </summary>
-    Dictionary<int, List<AttackBulletConfig>> m_attackGridTypeConfigs = new Dictionary<int, List<AttackBulletConfig>>();
+    Dictionary<int, List<AttackBulletConfig>> m_attackBulletTypeConfigs = new Dictionary<int, List<AttackBulletConfig>>();
 
     /// <summary>
     /// Loads on first use. A failed load still caches an empty instance, which is not retried.
@@ -96,25 +96,25 @@ public class AttackBulletConfigs
                 continue;
             }
             // A duplicate ID overwrites the ID table, but both rows stay in the type list.
-            m_attackGridConfigs[cfg.m_itemID] = cfg;
-            if (!m_attackGridTypeConfigs.ContainsKey(cfg.m_itemType))
+            m_attackBulletConfigs[cfg.m_itemID] = cfg;
+            if (!m_attackBulletTypeConfigs.ContainsKey(cfg.m_itemType))
             {
-                m_attackGridTypeConfigs[cfg.m_itemType] = new List<AttackBulletConfig>();
+                m_attackBulletTypeConfigs[cfg.m_itemType] = new List<AttackBulletConfig>();
             }
-            m_attackGridTypeConfigs[cfg.m_itemType].Add(cfg);
+            m_attackBulletTypeConfigs[cfg.m_itemType].Add(cfg);
         }
     }
 
     public Dictionary<int, AttackBulletConfig>.ValueCollection GetAllConfigs()
     {
-        return m_attackGridConfigs.Values;
+        return m_attackBulletConfigs.Values;
     }
 
     public AttackBulletConfig GetConfig(int itemID)
     {
-        if (m_attackGridConfigs.ContainsKey(itemID))
+        if (m_attackBulletConfigs.ContainsKey(itemID))
         {
-            return m_attackGridConfigs[itemID];
+            return m_attackBulletConfigs[itemID];
         }
         return null;
     }
@@ -124,11 +124,11 @@ public class AttackBulletConfigs
     /// </summary>
     public AttackBulletConfig GetConfig(int itemType, int level)
     {
-        if (!m_attackGridTypeConfigs.ContainsKey(itemType))
+        if (!m_attackBulletTypeConfigs.ContainsKey(itemType))
         {
             return null;
         }
-        var list = m_attackGridTypeConfigs[itemType];
+        var list = m_attackBulletTypeConfigs[itemType];
         foreach (var c in list)
         {
             if (c.m_itemLevel == level)
@@ -142,9 +142,9 @@ public class AttackBulletConfigs
     //最大等级 等级从1开始
     public int GetMaxLevel(int itemType)
     {
-        if (m_attackGridTypeConfigs.ContainsKey(itemType))
+        if (m_attackBulletTypeConfigs.ContainsKey(itemType))
         {
-            return m_attackGridTypeConfigs[itemType].Count;
+            return m_attackBulletTypeConfigs[itemType].Count;
         }
         return 0;
     }
