@@ -10,7 +10,7 @@ public class DailyRewardConfigs
 {
     static DailyRewardConfigs s_share = null;
 
-    private Dictionary<int, List<DailyRewardConfig>> m_tigerConfigs = new Dictionary<int, List<DailyRewardConfig>>();
+    private Dictionary<int, List<DailyRewardConfig>> m_dailyRewardConfigs = new Dictionary<int, List<DailyRewardConfig>>();
 
     private int m_firstLoopID;
     private int m_otherLoopID;
@@ -75,12 +75,12 @@ public class DailyRewardConfigs
             }
 
 
-            if (!m_tigerConfigs.ContainsKey(cfg.m_id))
+            if (!m_dailyRewardConfigs.ContainsKey(cfg.m_id))
             {
-                m_tigerConfigs[cfg.m_id] = new List<DailyRewardConfig>();
+                m_dailyRewardConfigs[cfg.m_id] = new List<DailyRewardConfig>();
             }
 
-            m_tigerConfigs[cfg.m_id].Add(cfg);
+            m_dailyRewardConfigs[cfg.m_id].Add(cfg);
         }
     }
 
@@ -91,6 +91,6 @@ public class DailyRewardConfigs
     /// </summary>
     public List<DailyRewardConfig> GetRewards(int id)
     {
-        return m_tigerConfigs[id];
+        return m_dailyRewardConfigs[id];
     }
 }
