@@ -49,12 +49,12 @@ public class BigMapAttackBulletSelectUI : BigMapBaseUI
             GameObject item = GameObject.Instantiate<GameObject>(m_bulletNodePrefab, m_scrollConent);
             item.name = "Bullet_" + i;
             item.SetActive(true);
-            AttackBulletItemNode heroItemNode = item.GetComponent<AttackBulletItemNode>();
-            heroItemNode.Init(i, OnClickItem);
+            AttackBulletItemNode bulletItemNode = item.GetComponent<AttackBulletItemNode>();
+            bulletItemNode.Init(i, OnClickItem);
             // Each row subscribes here, so m_opBulletAction and m_enableEffect stay null until
             // Init has run.
-            m_opBulletAction += heroItemNode.FreshBulletInfo;
-            m_enableEffect += heroItemNode.EffectActive;
+            m_opBulletAction += bulletItemNode.FreshBulletInfo;
+            m_enableEffect += bulletItemNode.EffectActive;
         }
 
         int usedItemType = PlayerData.Instance().GetUsedAttackBulletType();
@@ -105,9 +105,9 @@ public class BigMapAttackBulletSelectUI : BigMapBaseUI
         m_opBulletAction(itemType);
     }
 
-    private void OnClickItem(int itemID)
+    private void OnClickItem(int itemType)
     {
-        FreshShowBulletInfo(itemID);
+        FreshShowBulletInfo(itemType);
         SoundInstance.Instance.PlayBigmapEffect(BigmapEffect.UE_SelectChange);
     }
 
