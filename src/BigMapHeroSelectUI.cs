@@ -109,9 +109,9 @@ public class BigMapHeroSelectUI : BigMapBaseUI
     }
 
     #region 点击
-    private void OnClickItem(int heroID)
+    private void OnClickItem(int heroType)
     {
-        FreshShowHeroInfo(heroID);
+        FreshShowHeroInfo(heroType);
         SoundInstance.Instance.PlayBigmapEffect(BigmapEffect.UE_SelectChange);
     }
 
