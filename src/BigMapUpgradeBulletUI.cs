@@ -60,9 +60,9 @@ public class BigMapUpgradeBulletUI : BigMapBaseUI
         // hidden and the max-level marker shown.
         if (level + 1 <= maxLevel)
         {
-            AttackBulletConfig nextHero = AttackBulletConfigs.Instance().GetConfig(m_itemType, level + 1);
-            m_nextAttr.text = Language.Instance().GetValue(nextHero.m_attribute);
-            m_money.text = nextHero.m_money.ToString();
+            AttackBulletConfig nextConfig = AttackBulletConfigs.Instance().GetConfig(m_itemType, level + 1);
+            m_nextAttr.text = Language.Instance().GetValue(nextConfig.m_attribute);
+            m_money.text = nextConfig.m_money.ToString();
         }
 
         m_objMaxLevel.SetActive(level + 1 > maxLevel);
