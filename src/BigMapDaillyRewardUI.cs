@@ -45,20 +45,18 @@ public class BigMapDaillyRewardUI : BigMapBaseUI
     {
         m_dateOpenUI = DateTime.Now;
 
-        int level = 1;
-        bool canPick;
-        DailyRewardData.Instance.GetDailyRewardInfo(out level, out m_pickDay, out canPick);
-        // canPick is used inverted here: when true, the button is disabled and the picked tip is
-        // shown.
-        m_btnPick.interactable = !canPick;
-        m_canPickTip.SetActive(!canPick);
-        m_PickedTip.SetActive(canPick);
-        var cfgs = DailyRewardConfigs.Instance().GetRewards(level);
+        int loopID = 1;
+        bool picked;
+        DailyRewardData.Instance.GetDailyRewardInfo(out loopID, out m_pickDay, out picked);
+        m_btnPick.interactable = !picked;
+        m_canPickTip.SetActive(!picked);
+        m_PickedTip.SetActive(picked);
+        var cfgs = DailyRewardConfigs.Instance().GetRewards(loopID);
         for (int i=0; i < m_nodes.Length; ++i)
         {
             // The reward configs are read by index and need at least as many entries as there are
             // nodes.
-            m_nodes[i].Init(m_pickDay, i + 1, canPick, cfgs[i]);
+            m_nodes[i].Init(m_pickDay, i + 1, picked, cfgs[i]);
         }
     }
 
