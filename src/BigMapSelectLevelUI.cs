@@ -20,11 +20,11 @@ public class BigMapSelectLevelUI : BigMapBaseUI
         base.Show(param, closeCallback);
         m_levelName.text = GameInstance.Instance.m_levelChapter + "-" + GameInstance.Instance.m_levelSection;
         
-        int startCount = PlayerData.Instance().GetLevelStar(GameInstance.Instance.m_levelChapter, GameInstance.Instance.m_levelSection);
+        int starCount = PlayerData.Instance().GetLevelStar(GameInstance.Instance.m_levelChapter, GameInstance.Instance.m_levelSection);
         for (int i=0;i< m_stars.Length;++i)
         {
             // For example, with 2 stars earned the first two star objects are shown.
-            m_stars[i].SetActive(startCount > i);
+            m_stars[i].SetActive(starCount > i);
         }
 
         // The sprite path includes the chapter and the language code, so every chapter needs one
