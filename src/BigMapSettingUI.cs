@@ -37,9 +37,9 @@ public class BigMapSettingUI : BigMapBaseUI
 
     void Fresh()
     {
-        bool dpadMode = PlayerData.Instance().GetJoyStickModel();
-        m_btnJoystick.interactable = !dpadMode;
-        m_btnDPad.interactable = dpadMode;
+        bool joystickMode = PlayerData.Instance().GetJoyStickModel();
+        m_btnJoystick.interactable = !joystickMode;
+        m_btnDPad.interactable = joystickMode;
         m_btnMusicOn.SetActive(SoundInstance.Instance.MusicOn);
         m_btnMusicOff.SetActive(!SoundInstance.Instance.MusicOn);
         m_btnEffectOn.SetActive(SoundInstance.Instance.EffectOn);
@@ -86,20 +86,19 @@ public class BigMapSettingUI : BigMapBaseUI
 
     public void OnClickJoystick()
     {
-        // The flag is saved with true here; the buttons follow the same flag as Fresh does.
-        var dpadMode = true;
-        PlayerData.Instance().SetJoyStickModel(dpadMode);
-        m_btnJoystick.interactable = !dpadMode;
-        m_btnDPad.interactable = dpadMode;
+        var joystickMode = true;
+        PlayerData.Instance().SetJoyStickModel(joystickMode);
+        m_btnJoystick.interactable = !joystickMode;
+        m_btnDPad.interactable = joystickMode;
 
         SoundInstance.Instance.PlayBigmapEffect(BigmapEffect.UE_CommonClick);
     }
     public void OnClickDPad()
     {
-        var dpadMode = false;
-        PlayerData.Instance().SetJoyStickModel(dpadMode);
-        m_btnJoystick.interactable = !dpadMode;
-        m_btnDPad.interactable = dpadMode;
+        var joystickMode = false;
+        PlayerData.Instance().SetJoyStickModel(joystickMode);
+        m_btnJoystick.interactable = !joystickMode;
+        m_btnDPad.interactable = joystickMode;
 
         SoundInstance.Instance.PlayBigmapEffect(BigmapEffect.UE_CommonClick);
     }
