@@ -317,7 +317,7 @@ public class PlayerData : MonoBehaviour {
 	
 	public TimeSpan NextRecoverLeftTime()
 	{
-		return new TimeSpan ((long)(m_leftRecover * 10000000));
+		return new TimeSpan ((long)(m_leftRecover * TimeSpan.TicksPerSecond));
 	}
 
 	private void ActionRecoverTriger(float nextTime, DateTime dateNow)
