@@ -32,10 +32,10 @@ public class TigerMachineConfig
         // plain "0" gives an empty list.
         for (int i = 0; i < ss.Length; i++)
         {
-            int cfg = Int32.Parse(ss[i]);
-            if (cfg == 0)
+            int subType = Int32.Parse(ss[i]);
+            if (subType == 0)
                 break;
-            m_subType.Add(cfg);
+            m_subType.Add(subType);
         }
 
         return true;
