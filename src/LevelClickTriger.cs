@@ -45,14 +45,14 @@ public class LevelClickTriger : BaseClickTriger
         this.m_chapter = chapter;
         this.m_section = section;
 
-        var levelElem = PlayerData.Instance().GetLevelStar(m_chapter, m_section);
-        m_enableObj.SetActive(levelElem > 0);
-        m_disableObj.SetActive(levelElem == 0);
+        var starCount = PlayerData.Instance().GetLevelStar(m_chapter, m_section);
+        m_enableObj.SetActive(starCount > 0);
+        m_disableObj.SetActive(starCount == 0);
 
         // Star count lights stars from the left; 2 stars shows m_stars[0] and m_stars[1]. m_stars
         // must hold at least three entries.
         for (int ii = 0; ii < 3; ii++)
-            m_stars[ii].SetActive(levelElem > ii);
+            m_stars[ii].SetActive(starCount > ii);
     }
 
     void CreateLabel()
