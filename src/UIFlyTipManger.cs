@@ -12,10 +12,10 @@ public class UIFlyTipManger {
 	{
 		// Skipped silently when no UIRoot object exists; the tip is created under it and
 		// activated.
-		GameObject gameObject = GameObject.Find ("UIRoot");
-		if (gameObject) {
+		GameObject root = GameObject.Find ("UIRoot");
+		if (root) {
 			GameObject prefab = Resources.Load<GameObject>("UI/Prefab/FlyPurchaseTip");
-			GameObject obj = GameObject.Instantiate<GameObject>(prefab,gameObject.transform);
+			GameObject obj = GameObject.Instantiate<GameObject>(prefab,root.transform);
 			obj.SetActive(true);
 		}
 	}
