@@ -9,9 +9,9 @@ public class YomobHelper : MonoBehaviour {
     public static YomobHelper Instance {
         get {
             if (s_instance == null) {
-                GameObject gameObject = new GameObject("yomob");
-                DontDestroyOnLoad(gameObject);
-                s_instance = gameObject.AddComponent<YomobHelper>();
+                GameObject go = new GameObject("yomob");
+                DontDestroyOnLoad(go);
+                s_instance = go.AddComponent<YomobHelper>();
             }
             return s_instance;
         }
