@@ -47,7 +47,7 @@ public class GoogleServiceHelper {
     }
 
     public void LoadSelfHighScore(Action<float> onLoadHighScore) {
-        var leaderBoard = PlayGamesPlatform.Instance.CreateLeaderboard();
+        PlayGamesPlatform.Instance.CreateLeaderboard();
     }
 
     /// <summary>
