@@ -1,4 +1,4 @@
-// The battle (JOBS 6, 16-18, 20-25) through the host's scenes and the handlers its buttons reach, and the rules they rest on.
+// The battle through the host's scenes and the handlers its buttons reach, and the rules they rest on.
 using System.Linq;
 using Together;
 using UnityEngine;
@@ -74,7 +74,7 @@ public class BattleTests : GameTestBase
 		for (int i = 0; i < times; i++) { Hero.DeltaHP(-1, SkillType.ST_Normal); Run("wait 1.1"); }
 	}
 
-	[Fact] // JOBS 16 (the tutorial test checks that chapter 0 spends no stamina)
+	[Fact] // (the tutorial test checks that chapter 0 spends no stamina)
 	public void BattleStartFromMapSpendsStaminaAndShowsBothBars()
 	{
 		Enter(1, 1, skills: true);
@@ -90,7 +90,7 @@ public class BattleTests : GameTestBase
 		Assert.Equal(1, AttackBulletManager.Instance().GetBulletType());
 	}
 
-	[Fact] // JOBS 17
+	[Fact]
 	public void DPadAndJoystickMoveOneCellAndEdgesBlock()
 	{
 		Data.SetJoyStickModel(true);
@@ -108,7 +108,7 @@ public class BattleTests : GameTestBase
 		Assert.Contains("joystick_idle", Run("click BattleUI.OnMoveEnd\nscreen"));
 	}
 
-	[Fact] // JOBS 17: difficult mode at the boss's threshold brings the box, and two orbs (the second shown once the box covers the first)
+	[Fact] // difficult mode at the boss's threshold brings the box, and two orbs (the second shown once the box covers the first)
 	public void DifficultModeAtThresholdBringsTheBoxTheHeroPushes()
 	{
 		Enter(1, 1);
@@ -137,7 +137,7 @@ public class BattleTests : GameTestBase
 		Assert.True(Grids.CheckTrigerAttackGrid(orbs[1].m_gridPos));
 	}
 
-	[Fact] // JOBS 18
+	[Fact]
 	public void OrbFiresAtTheBossWithBulletDamageAndShake()
 	{
 		Enter(1, 1);
@@ -155,7 +155,7 @@ public class BattleTests : GameTestBase
 		Assert.Contains("slider " + Boss.Instance.m_life + "/450", Screen());
 	}
 
-	[Theory] // JOBS 18: each bullet's effect after a hit
+	[Theory] // each bullet's effect after a hit
 	[InlineData(1)]
 	[InlineData(2)]
 	[InlineData(3)]
@@ -203,7 +203,7 @@ public class BattleTests : GameTestBase
 		}
 	}
 
-	[Fact] // JOBS 20: red bubble dodges a hit, then cools down
+	[Fact] // red bubble dodges a hit, then cools down
 	public void RedBubbleDodgesThenCoolsDown()
 	{
 		Enter(1, 1);
@@ -219,7 +219,7 @@ public class BattleTests : GameTestBase
 		Assert.Equal(0, Hero.HurtCountInBattle);
 	}
 
-	[Fact] // JOBS 20: iron shield from the skill button
+	[Fact] // iron shield from the skill button
 	public void IronShieldAbsorbsTheNextHit()
 	{
 		Enter(1, 1, hero: 2);
@@ -234,7 +234,7 @@ public class BattleTests : GameTestBase
 		Assert.Equal(1, Hero.HurtCountInBattle);
 	}
 
-	[Fact] // JOBS 20: the blade only from the front rows; its "blade" event ends the pose
+	[Fact] // the blade only from the front rows; its "blade" event ends the pose
 	public void BladeStrikesTheBossFromTheFrontRows()
 	{
 		Enter(1, 1, hero: 4);
@@ -251,7 +251,7 @@ public class BattleTests : GameTestBase
 		Assert.Equal(PlayerState.S_Idle, Hero.m_walker.GetState());
 	}
 
-	[Fact] // JOBS 20: the octopus grabs an orb within reach
+	[Fact] // the octopus grabs an orb within reach
 	public void OctopusGrabsANearbyOrb()
 	{
 		Enter(1, 1, hero: 5);
@@ -268,7 +268,7 @@ public class BattleTests : GameTestBase
 		Assert.Equal(hp - AttackBulletConfigs.Instance().GetConfig(101).m_baseDamage, Boss.Instance.m_life);
 	}
 
-	[Fact] // JOBS 20 rule: hurt protection for 1 s; dodge protection for 2 s after reborn
+	[Fact] // rule: hurt protection for 1 s; dodge protection for 2 s after reborn
 	public void HurtAndDodgeProtection()
 	{
 		Enter(1, 1);
@@ -285,7 +285,7 @@ public class BattleTests : GameTestBase
 		Assert.False(Hero.Dodge(SkillType.ST_FireWall));
 	}
 
-	[Theory] // JOBS 21: stars from hits taken, the coin reward in the star's range, saved and shown on the map
+	[Theory] // stars from hits taken, the coin reward in the star's range, saved and shown on the map
 	[InlineData(0, 3)]
 	[InlineData(1, 2)]
 	[InlineData(2, 1)]
@@ -309,7 +309,7 @@ public class BattleTests : GameTestBase
 		Assert.Equal(stars, Screen().Split('\n').Count(l => l.Contains("Level1-1/") && l.Contains("/star")));
 	}
 
-	[Fact] // JOBS 22: defeat, failure coins, again with and without stamina, quit
+	[Fact] // defeat, failure coins, again with and without stamina, quit
 	public void DefeatAgainAndQuit()
 	{
 		Enter(1, 1);
@@ -336,7 +336,7 @@ public class BattleTests : GameTestBase
 		Assert.Equal("BigMap", EngineHost.ActiveSceneName);
 	}
 
-	[Fact] // JOBS 23: pause freezes time and opens settings; closing resumes; quit leaves
+	[Fact] // pause freezes time and opens settings; closing resumes; quit leaves
 	public void PauseSettingsResumeAndQuit()
 	{
 		Enter(1, 1);
@@ -357,7 +357,7 @@ public class BattleTests : GameTestBase
 		Assert.Equal("BigMap", EngineHost.ActiveSceneName);
 	}
 
-	[Fact] // JOBS 25: no ad ready gives false and the button back; a ready ad doubles the reward / revives
+	[Fact] // no ad ready gives false and the button back; a ready ad doubles the reward / revives
 	public void DoubleRewardAndRebornAds()
 	{
 		Enter(1, 1);
@@ -409,7 +409,7 @@ public class BattleTests : GameTestBase
 		Assert.Empty(Grids.m_rewards);
 	}
 
-	[Fact] // JOBS 6: the tutorial from the map's guide button, step by step to its end (where a later skill shows no step), then a 3-star clear
+	[Fact] // the tutorial from the map's guide button, step by step to its end (where a later skill shows no step), then a 3-star clear
 	public void TutorialStepsThroughToTheEnd()
 	{
 		Run("click LoginUI.OnClickLogin\nclick GuideLevel/UIClickTriger.OnClick\nwait 3");
@@ -442,7 +442,7 @@ public class BattleTests : GameTestBase
 	}
 }
 
-// JOBS 24: Main opened first lists levels 3 to the last; a level starts directly; the control mode switches; quitting ends it.
+// Main opened first lists levels 3 to the last; a level starts directly; the control mode switches; quitting ends it.
 public class BattleMenuTests : GameTestBase
 {
 	public BattleMenuTests() : base("Main") { }

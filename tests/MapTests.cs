@@ -1,4 +1,4 @@
-// The world map's jobs (JOBS.md 1-14) through the host's BigMap scene and the handlers its buttons reach, then the rules they rest on.
+// The world map through the host's BigMap scene and the handlers its buttons reach, then the rules they rest on.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -25,7 +25,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job01_StartBootsTheGameAndTheLoginCloses()
+	public void StartBootsTheGameAndTheLoginCloses()
 	{
 		Assert.NotNull(SoundInstance.s_instance);
 		Assert.Equal(5, PlayerData.Instance().GetAction());
@@ -38,7 +38,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job02_TopBarShowsCoinsStaminaAndTheCountdownToTheNextPoint()
+	public void TopBarShowsCoinsStaminaAndTheCountdownToTheNextPoint()
 	{
 		PlayerPrefs.SetInt("action", 3);
 		HostApp.Boot("BigMap");
@@ -51,7 +51,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job03_DragScrollsTheMapWithinItsReachedPart()
+	public void DragScrollsTheMapWithinItsReachedPart()
 	{
 		Veteran();
 		Assert.Contains("camera y=11.56", Screen());
@@ -67,7 +67,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job04_MarkersShowReachedLevelsAndOpenTheLevelPanel()
+	public void MarkersShowReachedLevelsAndOpenTheLevelPanel()
 	{
 		Veteran();
 		Assert.NotNull(GameObject.Find("Level2-2/LevelNormal(Clone)"));
@@ -83,7 +83,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job05_EnterBattleLoadsTheChapterBossOrOffersStamina()
+	public void EnterBattleLoadsTheChapterBossOrOffersStamina()
 	{
 		Veteran();
 		TapOn("Level1-1");
@@ -99,7 +99,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job06_GuideButtonStartsChapterZeroAndOtherButtonsWaitForIt()
+	public void GuideButtonStartsChapterZeroAndOtherButtonsWaitForIt()
 	{
 		Assert.NotNull(GameObject.Find("GuideLevel/HitTip"));
 		string s = TapOn("House") + TapOn("Shop") + Screen();
@@ -111,7 +111,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job07_HeroShopBuysUsesAndUpgrades()
+	public void HeroShopBuysUsesAndUpgrades()
 	{
 		Veteran();
 		TapOn("House");
@@ -136,7 +136,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job08_BulletShopBuysUsesAndUpgrades()
+	public void BulletShopBuysUsesAndUpgrades()
 	{
 		Veteran();
 		TapOn("House");
@@ -151,7 +151,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job09_BuyingCoinsGoesToTheStoreWhichAnswersUnpaid()
+	public void BuyingCoinsGoesToTheStoreWhichAnswersUnpaid()
 	{
 		Run("wait 0.2\nclick BigMapMainUI.OnClickAddMoney");
 		string s = Screen();
@@ -166,7 +166,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job10_SlotMachineSpinsAndAWinGrantsItsPrize()
+	public void SlotMachineSpinsAndAWinGrantsItsPrize()
 	{
 		Veteran();
 		TapOn("Shop");
@@ -186,7 +186,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job11_DailyRewardIsPickedOnceAndGranted()
+	public void DailyRewardIsPickedOnceAndGranted()
 	{
 		Veteran();
 		TapOn("Shop");
@@ -203,7 +203,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job12_SettingsAreSavedAndALanguageChangeReloadsTheMap()
+	public void SettingsAreSavedAndALanguageChangeReloadsTheMap()
 	{
 		Veteran();
 		TapOn("Setting");
@@ -221,7 +221,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job13_BuyingStaminaCostsCoinsAndATipFlies()
+	public void BuyingStaminaCostsCoinsAndATipFlies()
 	{
 		Run("click BigMapMainUI.OnClickAddPower");
 		string s = Run("click BuyActionUI.OnClickBuy true\nscreen");
@@ -234,7 +234,7 @@ public class MapTests : GameTestBase
 	}
 
 	[Fact]
-	public void Job14_ClearProgressWipesSavedDataAndReloadsTheMapAsNew()
+	public void ClearProgressWipesSavedDataAndReloadsTheMapAsNew()
 	{
 		Veteran(() => PlayerData.Instance().DeltaMoney(-99000));
 		string s = Run("click BigMapMainUI.OnClickClearCache\nwait 4\nscreen");
