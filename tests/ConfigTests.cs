@@ -1,4 +1,4 @@
-// The config tables every job rests on: how CSVFileHelper splits a text asset read through Resources.Load, and what the shipped tables give.
+// The config tables the game rests on: how CSVFileHelper splits a text asset read through Resources.Load, and what the shipped tables give.
 using System;
 using System.Globalization;
 using System.IO;
