@@ -423,7 +423,7 @@ public static class BossSkills
 
 	static SpriteRenderer Sprite(Transform parent, string name) => Build.Sprite(parent, name, "Sprites/" + name, Vol);
 
-	static AnimEvent Ev(float t, string function) => new AnimEvent(t, function);
+	static AnimationEvent Ev(float t, string function) => new AnimationEvent(t, function);
 
 	static AnimationCurve Arc() => new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
 

@@ -106,13 +106,13 @@ public static class Build
 		return s;
 	}
 
-	public static SpineHelper St(this SpineHelper s, string name, float length, params AnimEvent[] events)
+	public static SpineHelper St(this SpineHelper s, string name, float length, params AnimationEvent[] events)
 	{
 		s.m_animator.AddState(name, length, events);
 		return s;
 	}
 
-	public static AnimEvent Cb(float t, string name) => new AnimEvent(t, "OnAniCallBack", name);
+	public static AnimationEvent Cb(float t, string name) => new AnimationEvent(t, "OnAniCallBack", name);
 	// The end of a state: on to the next one (Unity's transition), through SpineHelper.PlayAni.
-	public static AnimEvent To(float t, string next = "idle") => new AnimEvent(t, "PlayAni", next);
+	public static AnimationEvent To(float t, string next = "idle") => new AnimationEvent(t, "PlayAni", next);
 }

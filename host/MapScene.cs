@@ -65,7 +65,7 @@ public static class MapScene
 		{
 			var tip = Go("FlyPurchaseTip").AddComponent<UIFlyTip>();
 			tip.m_text = Text(tip.transform, "m_text", "ui_fly_purchase_tip");
-			tip.gameObject.AddComponent<Animator>().AddState("fly", 1f, new AnimEvent(1f, "FlyOver"));
+			tip.gameObject.AddComponent<Animator>().AddState("fly", 1f, new AnimationEvent(1f, "FlyOver"));
 			return tip.gameObject;
 		});
 		foreach (bool boss in new[] { false, true })
@@ -129,7 +129,7 @@ public static class MapScene
 		shop.m_tigerSpine = Child<SpineHelper>(tiger, "m_tigerSpine");
 		shop.m_tigerSpine.m_animator = shop.m_tigerSpine.gameObject.AddComponent<Animator>();
 		shop.m_tigerSpine.m_animator.AddState("idle", 1f);
-		shop.m_tigerSpine.m_animator.AddState("attack", 3f, new AnimEvent(2f, "OnAniCallBack", "effect"), new AnimEvent(3f, "OnAniCallBack", "over"));
+		shop.m_tigerSpine.m_animator.AddState("attack", 3f, new AnimationEvent(2f, "OnAniCallBack", "effect"), new AnimationEvent(3f, "OnAniCallBack", "over"));
 		shop.m_tigerSpine.m_skeletonAnimator = shop.m_tigerSpine.gameObject.AddComponent<SkeletonAnimator>();
 		shop.m_tigerSpine.m_skeletonAnimator.separatorSlotNames = new[] { "slot1", "slot2", "slot3" };
 		shop.m_tigerEffect = Image(tiger, "m_tigerEffect").gameObject;

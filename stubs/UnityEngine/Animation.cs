@@ -5,13 +5,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // An animation event: at `time` seconds into its state, calls `function` (with `arg` when it is not null) on the object's components.
-    public struct AnimEvent
+    // An animation event: at `time` seconds into its state, calls `functionName` (with `stringParameter` when it is not null) on the object's components.
+    public struct AnimationEvent
     {
         public float time;
-        public string function;
-        public string arg;
-        public AnimEvent(float time, string function, string arg = null) { this.time = time; this.function = function; this.arg = arg; }
+        public string functionName;
+        public string stringParameter;
+        public AnimationEvent(float time, string functionName, string stringParameter = null) { this.time = time; this.functionName = functionName; this.stringParameter = stringParameter; }
     }
 
     public struct AnimatorStateInfo
@@ -30,7 +30,7 @@ namespace UnityEngine
         {
             public string name;
             public float length;
-            public AnimEvent[] events;
+            public AnimationEvent[] events;
         }
 
         // Built by the host (usually on a prefab template); Instantiate gives each clone its own copy.
@@ -42,9 +42,9 @@ namespace UnityEngine
 
         public float speed = 1f;
 
-        public void AddState(string name, float length, params AnimEvent[] events)
+        public void AddState(string name, float length, params AnimationEvent[] events)
         {
-            var sorted = (AnimEvent[])events.Clone();
+            var sorted = (AnimationEvent[])events.Clone();
             Array.Sort(sorted, (a, b) => a.time.CompareTo(b.time));
             m_states.RemoveAll(s => s.name == name);
             m_states.Add(new State { name = name, length = length, events = sorted });
@@ -92,10 +92,10 @@ namespace UnityEngine
             float from = m_time, to = Mathf.Min(from + Time.deltaTime * Mathf.Max(speed, 0), s.length);
             m_time = to;
             m_ended = to >= s.length;
-            foreach (AnimEvent e in s.events)
+            foreach (AnimationEvent e in s.events)
             {
                 if (e.time < from || e.time > to || e.time == to && !m_ended) continue;
-                gameObject.SendMessage(e.function, e.arg);   // a null arg sends none
+                gameObject.SendMessage(e.functionName, e.stringParameter);   // a null parameter sends none
                 if (plays != m_plays || m_cur != s) return; // a handler started another state or disabled the animator
             }
         }
