@@ -74,7 +74,7 @@ public class BattleTests : GameTestBase
 		for (int i = 0; i < times; i++) { Hero.DeltaHP(-1, SkillType.ST_Normal); Run("wait 1.1"); }
 	}
 
-	[Fact] // (the tutorial test checks that chapter 0 spends no stamina)
+	[Fact] // the tutorial test checks that chapter 0 spends no stamina
 	public void BattleStartFromMapSpendsStaminaAndShowsBothBars()
 	{
 		Enter(1, 1, skills: true);
