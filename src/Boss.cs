@@ -128,7 +128,6 @@ public class Boss : MonoBehaviour
         {
             //do skill
             bool anySkillValid = false;
-            float maxGapTime = 0;
             for (int ii=0; ii<m_skillConfigs[m_curSkillGroup].Length; ii++)
             {
                 bool validBefore = true;
@@ -142,7 +141,6 @@ public class Boss : MonoBehaviour
                         validBefore = DoSkill(ii, config);
                         if (validBefore)
                         {
-                            maxGapTime = Mathf.Max(maxGapTime, config.m_gapTime);
                             m_groupSkillsTime[ii] = config.m_gapTime;
                         }
                     } while (validBefore && config.m_gapTime == 0);
